@@ -1,0 +1,30 @@
+using EspaProgWin;
+
+namespace EspaProgWin.Support.Placeholder
+{
+    /// <summary>
+    /// SystemTime multiplaceholder class definition.
+    /// </summary>
+    public class SystemTimePlaceholder : Placeholder
+    {
+        /// <summary>
+        /// ASCII char representing this placeholder.
+        /// </summary>
+        public override char GetChar() { return 'K'; }
+
+        /// <summary>
+        /// Label Suffix Text for Placeholder
+        /// </summary>
+        public override string GetLabelText() { return (string)(multiLanguage._Text)"System-Time-Text"; }
+
+        /// <summary>
+        /// Description Text for Placeholder
+        /// </summary>
+        public override string GetDescriptionText() { return (string)(multiLanguage._Text)"Aktuelle Uhrzeit des Systems"; }
+
+        /// <summary>
+        /// Enumeration Id.
+        /// </summary>
+        public override Placeholder.Type Id { get { return Placeholder.Type.SystemTime; } }
+    }
+}

@@ -1,0 +1,14 @@
+using System.Windows.Forms;
+using EspaProgWin.DataClasses;
+using EspaProgWin.Support;
+using Forms.EspaProgWin;
+
+namespace EspaProgWin.UserControls
+{
+    public class BmzZuordnungObjectListCtrl : ObjectListViewControl<BmzZuordnung, BmzZuordnungViewAdapter>
+    {
+        public BmzZuordnungObjectListCtrl() : base()
+        {
+        }
+    }
+}

@@ -1,0 +1,5 @@
+namespace IntelHexComm.KdfInterpreter {
+    public interface IKdfReader {
+        bool ReadKdf(byte[] _kdf);
+    }
+}

@@ -1,0 +1,5 @@
+namespace IntelHexComm.KdfInterpreter {
+    public interface IKdfWriter {
+        bool WriteKdf(out byte[] _kdf);
+    }
+}

@@ -1,0 +1,4 @@
+namespace Reports
+{
+  public enum HAlign { left, center, right }
+}
