@@ -7,6 +7,14 @@ namespace IntelHexCodec {
         EOF = 0x0D
     }
 
+    /// <summary>
+    /// Reason codes of a NAK frame; they travel raw (not hex encoded) between NAK and EOF
+    /// </summary>
+    public enum NakCode : byte {
+        DATA_ERROR       = 0x01, // checksum error
+        INVALID_ENCODING = 0x02  // non hex character inside a frame
+    }
+
     public enum CommandCode : byte {
         WRITE        = 0x00, 
 		EOF          = 0x01, //do NOT use

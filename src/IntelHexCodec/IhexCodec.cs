@@ -245,7 +245,7 @@ namespace IntelHexCodec
         {
             byte[] frame = new byte[2];
             frame[0] = (byte)Code.ACK;      // ACK
-            frame[1] = (byte)Code.SOF2;     // EOF
+            frame[1] = (byte)Code.EOF;     // EOF
             callFrameEncoded(0/*_job*/, frame);
         }
 
@@ -257,7 +257,7 @@ namespace IntelHexCodec
             byte[] frame = new byte[3];
             frame[0] = (byte)Code.NAK;      // NAK
             frame[1] = _nakcode;          // Reason
-            frame[2] = (byte)Code.SOF2;     // EOF
+            frame[2] = (byte)Code.EOF;     // EOF
             callFrameEncoded(0/*_job*/, frame);
         }
 
@@ -435,7 +435,7 @@ namespace IntelHexCodec
                     break;
 
                 case State.GET_EOF:
-                    if (_input == (byte)Code.SOF2)  // EOF
+                    if (_input == (byte)Code.EOF)  // EOF
                     {
                         if (m_inputCS == 0)
                         {
@@ -469,7 +469,7 @@ namespace IntelHexCodec
                 case State.NAK_EOF:
                     // Ok have the reason code in the input buffer, terminate
                     // and signal the NAK
-                    callFrameNak(0 /*job*/, _input);
+                    callFrameNak(0 /*job*/, getInputBuf()[1]);
                     ret = true;
                     resetInputBuf();
                     break;
@@ -570,7 +570,7 @@ namespace IntelHexCodec
             _buffer[u++] = m_encoder.get();
             _buffer[u++] = m_encoder.get();
 
-            _buffer[u++] = (byte)Code.SOF2;
+            _buffer[u++] = (byte)Code.EOF;
 
             return (byte)u;
         }

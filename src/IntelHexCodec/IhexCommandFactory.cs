@@ -56,7 +56,7 @@ namespace IntelHexCodec
         /// <returns>An ICommand representing the command</returns>
         public ICommand CreateWriteCommand(UInt16 _address, byte[] _data)
         {
-            return new IhexRecord(_address, CommandCode.DATA, _data);
+            return new IhexRecord(_address, CommandCode.WRITE, _data);
         }
 
         /// <summary>
@@ -82,7 +82,7 @@ namespace IntelHexCodec
             Buffer.BlockCopy(BitConverter.GetBytes(adr), 0, data, 0, 4);
             data[4] = 0;
 
-            return new IhexRecord(0, CommandCode.JMP, data);
+            return new IhexRecord(0, CommandCode.JUMP, data);
         }
 
         /// <summary>
@@ -91,7 +91,7 @@ namespace IntelHexCodec
         /// <returns>An ICommand representing the command</returns>
         public ICommand CreateJumpCommand()
         {
-            return new IhexRecord(0, CommandCode.JMP, null);
+            return new IhexRecord(0, CommandCode.JUMP, null);
         }
 
         /// <summary>
@@ -104,7 +104,7 @@ namespace IntelHexCodec
         {
             ushort da = Utils.make_word((byte)_device, (byte)_memSelector);
 
-            return new IhexRecord(da, CommandCode.SM, null);
+            return new IhexRecord(da, CommandCode.MEMSEL, null);
         }
 
         /// <summary>
@@ -119,7 +119,7 @@ namespace IntelHexCodec
             ushort sa = Utils.swap_hilo(_addressHi);
             byte[] data = BitConverter.GetBytes(sa);
 
-            return new IhexRecord(header, CommandCode.BA, data);
+            return new IhexRecord(header, CommandCode.BADR, data);
         }
 
         /// <summary>
@@ -135,7 +135,7 @@ namespace IntelHexCodec
             uint adr = Utils.swap_endian(_address);
             byte[] data = BitConverter.GetBytes(adr);
 
-            return new IhexRecord(header, CommandCode.CLEAR_FLASH, data);
+            return new IhexRecord(header, CommandCode.CLEAR, data);
         }
 
         /// <summary>
@@ -144,7 +144,7 @@ namespace IntelHexCodec
         /// <returns>An ICommand representing the command</returns>
         public ICommand CreateReadPtrListCommand()
         {
-            return new IhexRecord(0, CommandCode.PTR_LIST, null);
+            return new IhexRecord(0, CommandCode.READPTRNEW, null);
         }
 
         /// <summary>
@@ -153,7 +153,7 @@ namespace IntelHexCodec
         /// <returns>An ICommand representing the command</returns>
         public ICommand CreateDeleteKdPointerCommand()
         {
-            return new IhexRecord(0, CommandCode.DEL_KD_POINTER, null);
+            return new IhexRecord(0, CommandCode.DELETE_KD_POINTER, null);
         }
 
 
@@ -173,7 +173,7 @@ namespace IntelHexCodec
         /// <returns>An ICommand representing the command</returns>
         public ICommand CreateReadVersionCommand()
         {
-            return new IhexRecord(0, CommandCode.READ_VERSION, null);
+            return new IhexRecord(0, CommandCode.READVERSION, null);
         }
 
     }

@@ -4,8 +4,6 @@ using System.IO;
 using System.Threading;
 
 using Sylelia;
-using Sylelia.Communication;
-using Sylelia.Diagnostics.Tester;
 
 namespace IntelHexCodec
 {

@@ -2,13 +2,7 @@ using System;
 
 namespace IntelHexCodec
 {
-    public enum Code
-    {
-        SOF = 0x3A, // ':'	
-        ACK = 0x06,
-        NAK = 0x15,
-        SOF2 = 0x0d,
-    }
+
     
     /// <summary>
     /// Represents an Intel HEX 16-bit format record.

@@ -113,6 +113,7 @@ namespace EspaProgWin.DataClasses
 		DEV_SST = 150,
 		DEV_HM = 149,
 		DEV_VERZ = 148,
-		DEV_NULL = 147
+		DEV_NULL = 147,
+		DEV_MAX = 146
 	};
 }

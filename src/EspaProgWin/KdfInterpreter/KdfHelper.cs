@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using EspaProgWin.DataClasses;
-using IntelHexComm.Structures.Kdf;
+using static IntelHexComm.Structures.Kdf;
 using Sylelia;
 using System.Collections;
 using EspaProgWin.Support.Placeholder;
@@ -163,7 +163,7 @@ namespace EspaProgWin.KdfInterpreter
         {
             DeviceType type = (DeviceType)_type;
 
-            if (type < DeviceType.DEV_MAX && type > DeviceType.DEV_UE)
+            if (type < DeviceType.DEV_UE && type > DeviceType.DEV_MAX)
             {
                 return type;
             }
@@ -178,7 +178,7 @@ namespace EspaProgWin.KdfInterpreter
         /// <returns></returns>
         public static ushort DeviceTypeToKdf(DeviceType _type)
         {
-            if (_type < DeviceType.DEV_MAX && _type > DeviceType.DEV_UE)
+            if (_type < DeviceType.DEV_UE && _type > DeviceType.DEV_MAX)
             {
                 return (ushort)_type;
             }

@@ -1,4 +1,4 @@
-using EspaProgWin.Printing.Reports;
+using Reports;
 
 namespace EspaProgWin.Printing
 {

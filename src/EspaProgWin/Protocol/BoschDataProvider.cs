@@ -1,6 +1,6 @@
 using EspaProgWin.DataClasses;
 using EspaProgWin.KdfInterpreter;
-using IntelHexComm.Structures.Kdf;
+using static IntelHexComm.Structures.Kdf;
 using Sylelia;
 
 namespace EspaProgWin.Protocol

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 using IntelHexComm.Structures;
-using IntelHexComm.Structures.Kdf;
+using static IntelHexComm.Structures.Kdf;
 
 using EspaProgWin.DataClasses;
 using EspaProgWin.Support.Placeholder;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using EspaProgWin.DataClasses;
 using EspaProgWin.KdfInterpreter;
-using IntelHexComm.Structures.Kdf;
+using static IntelHexComm.Structures.Kdf;
 using Sylelia;
 using EspaProgWin.Support.Placeholder;
 

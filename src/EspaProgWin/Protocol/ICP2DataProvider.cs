@@ -1,16 +1,11 @@
 using System;
 using Sylelia;
-using EspaDatabase;
 using EspaProgWin.DataClasses;
 using EspaProgWin.KdfInterpreter;
 using EspaProgWin.multiLanguage;
-using EspaProgWin.Protocol.GeneralSettings;
 using EspaProgWin.Support;
-using EspaProgWin.Support.Busses;
-using EspaProgWin.Support.Enums;
 using EspaProgWin.Support.Placeholder;
-using EspaProgWin.Support.Text;
-using IntelHexComm.Structures.Kdf;
+using static IntelHexComm.Structures.Kdf;
 using EspaProgWin.TextImport;
 
 namespace EspaProgWin.Protocol

@@ -5,7 +5,7 @@ using EspaProgWin.DataClasses;
 using EspaProgWin.TextImport;
 using EspaProgWin.Support.Placeholder;
 using EspaProgWin.Protocol.Settings.InputSettings;
-using IntelHexComm.Structures.Kdf;
+using static IntelHexComm.Structures.Kdf;
 
 namespace EspaProgWin.Protocol {
     /// <summary>

@@ -1,7 +1,7 @@
 using EspaProgWin.DataClasses;
 using EspaProgWin.KdfInterpreter;
 using EspaProgWin.Support.Placeholder;
-using IntelHexComm.Structures.Kdf;
+using static IntelHexComm.Structures.Kdf;
 using Sylelia;
 using System;
 using System.Collections.Generic;

@@ -2,22 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Sylelia;
-using EspaDatabase;
 using EspaProgWin.DataClasses;
-using EspaProgWin.DataClasses.Device_Initializer;
 using EspaProgWin.Forms;
 using EspaProgWin.KdfInterpreter;
 using EspaProgWin.multiLanguage;
-using EspaProgWin.Protocol.GeneralSettings;
 using EspaProgWin.Protocol.Settings.InputSettings;
 using EspaProgWin.Support;
-using EspaProgWin.Support.Busses;
-using EspaProgWin.Support.Enums;
 using EspaProgWin.Support.Placeholder;
-using EspaProgWin.Support.Text;
 using EspaProgWin.TextImport;
-using IntelHexComm.Structures.Kdf;
-using ConfigFromDeltaSerie.Additions;
+using static IntelHexComm.Structures.Kdf;
 
 namespace EspaProgWin.Protocol
 {

@@ -1,19 +1,13 @@
 using System;
 using Sylelia;
-using EspaDatabase;
 using EspaProgWin.DataClasses;
 using EspaProgWin.Forms;
 using EspaProgWin.KdfInterpreter;
 using EspaProgWin.multiLanguage;
-using EspaProgWin.Protocol.GeneralSettings;
 using EspaProgWin.Protocol.Settings.InputSettings;
 using EspaProgWin.Support;
-using EspaProgWin.Support.Busses;
-using EspaProgWin.Support.Enums;
 using EspaProgWin.Support.Placeholder;
-using EspaProgWin.Support.Text;
-using IntelHexComm.Structures.Kdf;
-using EspaProgWin.DataClasses.Device_Initializer;
+using static IntelHexComm.Structures.Kdf;
 
 namespace EspaProgWin.Protocol
 {

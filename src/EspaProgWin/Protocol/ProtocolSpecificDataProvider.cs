@@ -5,7 +5,7 @@ using EspaProgWin.Support.Placeholder;
 using EspaProgWin.Protocol.Settings.InputSettings;
 using EspaProgWin.TextImport;
 using IntelHexComm.Structures;
-using IntelHexComm.Structures.Kdf;
+using static IntelHexComm.Structures.Kdf;
 using Sylelia;
 
 namespace EspaProgWin.Protocol

@@ -17,7 +17,7 @@ namespace EspaProgWin.Support
     {
         private static void AddDetails(List<KeyValuePair<string, string>> _details, string _key, string _value)
         {
-            _details.Add(new KeyValuePair<string, string>(multiLanguage._Text(_key), _value));
+            _details.Add(new KeyValuePair<string, string>(new multiLanguage._Text(_key), _value));
         }
 
         public static List<KeyValuePair<string, string>> BuildDetailsListFromTable(string[,] _detailsTable)
@@ -132,19 +132,19 @@ namespace EspaProgWin.Support
             switch (_portConfig.Parity)
             {
                 case ParityBits.even:
-                    parity = multiLanguage._Text("Gerade");
+                    parity = new multiLanguage._Text("Gerade");
                     break;
                 case ParityBits.odd:
-                    parity = multiLanguage._Text("Ungerade");
+                    parity = new multiLanguage._Text("Ungerade");
                     break;
                 case ParityBits.none:
-                    parity = multiLanguage._Text("Keine");
+                    parity = new multiLanguage._Text("Keine");
                     break;
                 case ParityBits.zero:
-                    parity = multiLanguage._Text("Null");
+                    parity = new multiLanguage._Text("Null");
                     break;
                 case ParityBits.one:
-                    parity = multiLanguage._Text("Eins");
+                    parity = new multiLanguage._Text("Eins");
                     break;
                 default:
                     parity = "?";
@@ -192,7 +192,7 @@ namespace EspaProgWin.Support
                         valueString = string.Format("'{0}'", valueString);
                         break;
                     case InputSettingsDefinition.DefinitionType.Bit:
-                        valueString = setting.ValueToBoolean() ? multiLanguage._Text("Ja") : multiLanguage._Text("Nein");
+                        valueString = setting.ValueToBoolean() ? new multiLanguage._Text("Ja") : new multiLanguage._Text("Nein");
                         break;
                     default:
                         break;
@@ -211,24 +211,24 @@ namespace EspaProgWin.Support
             details.Add("Kennzeichen Kommend-Ereignis", config.AppearanceText);
             details.Add("Kennzeichen Gehend-Ereignis", config.DisappearanceText);
 
-            string messagePause = string.Format("{0} {1}", config.MessagePause, multiLanguage._Text("Millisekunden"));
+            string messagePause = string.Format("{0} {1}", config.MessagePause, new multiLanguage._Text("Millisekunden"));
             details.Add("Wartezeit zwischen versandten Meldungen", messagePause);
 
             if (_protocolData.ProtocolNeedsTextWaitTime)
             {
                 string textWaitTime;
                 if (config.WaitPanelText)
-                    textWaitTime = multiLanguage._Text("Ja") + string.Format(" ({0} {1})", config.TextWaitTime, multiLanguage._Text("Sekunden"));
+                    textWaitTime = new multiLanguage._Text("Ja") + string.Format(" ({0} {1})", config.TextWaitTime, new multiLanguage._Text("Sekunden"));
                 else
-                    textWaitTime = multiLanguage._Text("Nein");
+                    textWaitTime = new multiLanguage._Text("Nein");
                 details.Add("Verzögerung bis Zusatztext der Zentrale eintrifft", textWaitTime);
             }
 
             string refreshEvents;
             if (config.RefreshEvents)
-                refreshEvents = multiLanguage._Text("Ja") + string.Format(" ({0} {1})", config.RefreshEventTime, multiLanguage._Text("Sekunden"));
+                refreshEvents = new multiLanguage._Text("Ja") + string.Format(" ({0} {1})", config.RefreshEventTime, new multiLanguage._Text("Sekunden"));
             else
-                refreshEvents = multiLanguage._Text("Nein");
+                refreshEvents = new multiLanguage._Text("Nein");
             details.Add("Meldungen zyklisch erneut ausgeben", refreshEvents);
 
             details.AddBool("Meldungen nach Reset erneut ausgeben", config.RefreshOnReset);
@@ -239,14 +239,14 @@ namespace EspaProgWin.Support
             {
                 details.AddBool("Auto switch Daylight Saving Time", config.AutoDST);
 
-                string timeZone = string.Format("{0}{1}{2}", multiLanguage._Text("GMT"), (config.Timezone >= 0) ? "+" : "-", Math.Abs(config.Timezone));
+                string timeZone = string.Format("{0}{1}{2}", new multiLanguage._Text("GMT"), (config.Timezone >= 0) ? "+" : "-", Math.Abs(config.Timezone));
                 details.Add("Zeitzone:", timeZone);
             }
 
             return (details);
         }
 
-        public static Details DeviceVersionInfoToDetails(USBCS.UsbDeviceInfo _device)
+        public static Details DeviceVersionInfoToDetails(global::USBCS.UsbDeviceInfo _device)
         {
             Details details = new Details();
 
@@ -265,8 +265,8 @@ namespace EspaProgWin.Support
 										{"Firmware Version:", info.ReceivedFirmwareVersion ? info.DeviceVersionString : "?"},
 										{"Firmware Date:", info.ReceivedFirmwareVersion ? info.DeviceVersionDate : "?"},
 										{ "", ""},
-										{"CFG Used:", info.ReceivedKdfLength ? (info.KdfLength.ToString() + " " + multiLanguage._Text("Bytes")) : "?"},
-										{"CFG Maximum:", info.ReceivedKdfLength ? (info.KdfMax.ToString() + " " + multiLanguage._Text("Bytes")) : "?"}
+										{"CFG Used:", info.ReceivedKdfLength ? (info.KdfLength.ToString() + " " + new multiLanguage._Text("Bytes")) : "?"},
+										{"CFG Maximum:", info.ReceivedKdfLength ? (info.KdfMax.ToString() + " " + new multiLanguage._Text("Bytes")) : "?"}
 									};
                     details.AddRange(Details.FromStringTable(fields));
                 }

@@ -58,7 +58,7 @@ namespace EspaProgWin.Support
             string parameter;
             if ((_options & Options.DontTranslateKey) == 0)
             {
-                parameter = multiLanguage._Text(_parameter);
+                parameter = new multiLanguage._Text(_parameter);
             }
             else
             {
@@ -68,7 +68,7 @@ namespace EspaProgWin.Support
             string value;
             if ((_options & Options.TranslateValue) != 0)
             {
-                value = multiLanguage._Text(_value);
+                value = new multiLanguage._Text(_value);
             }
             else
             {

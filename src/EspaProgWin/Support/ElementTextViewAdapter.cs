@@ -34,10 +34,10 @@ namespace EspaProgWin.Support
             switch ((Parameter)_parameter)
             {
                 case Parameter.Ereigniscode:
-                    return (multiLanguage._Text(m_elementText.EventCode.ToString()));
+                    return (new multiLanguage._Text(m_elementText.EventCode.ToString()));
 
                 case Parameter.DeviceType:
-                    return (multiLanguage._Text(m_elementText.DeviceType.ToString()));
+                    return (new multiLanguage._Text(m_elementText.DeviceType.ToString()));
 
                 case Parameter.Zentrale:
                     return (m_elementText.Panel.ToString());

@@ -1,5 +1,5 @@
 using System;
-using Sylelia.Utils;
+using static Sylelia.Utils;
 
 namespace EspaProgWin.Support
 {

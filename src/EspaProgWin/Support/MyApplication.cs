@@ -2,7 +2,6 @@ using EspaProgWin.Protocol;
 using EspaProgWin.Protocol.Settings.InputSettings;
 using EspaProgWin.Protocol.Settings.OutputSettings;
 using EspaProgWin.Forms;
-using EspaProgWin.Compatibility;
 using EspaProgWin.UserControls;
 using System.Windows.Forms;
 

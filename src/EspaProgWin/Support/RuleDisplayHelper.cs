@@ -234,10 +234,10 @@ namespace EspaProgWin.Support
 
                             if (sel.Id == IntelHexComm.Structures.SettingsId.OUTPUTSETTINGS_MESSAGE_TEXT)
                             {
-                                name = multiLanguage._Text("Meldetext");
+                                name = new multiLanguage._Text("Meldetext");
                                 if (val.Length == 0)
                                 {
-                                    val = multiLanguage._Text("Standardtext");
+                                    val = new multiLanguage._Text("Standardtext");
                                 }
                             }
 

@@ -21,7 +21,7 @@ namespace EspaProgWin.TextImport
         }
 
         #region implementation of ITextImport
-        public override string ImportFileDescriptionText { get { return multiLanguage._Text("Excel Datei"); } }
+        public override string ImportFileDescriptionText { get { return new multiLanguage._Text("Excel Datei"); } }
 
         public override string ImportFileExtension { get { return "*.xls;*.xlsx"; } }
 

@@ -9,33 +9,33 @@ namespace EspaProgWin.TextImport
     {
         private Dictionary<string, DeviceType> m_typeMap = new Dictionary<string, DeviceType>() {
           {"0",DeviceType.DEV_GRPMELD},
-          {"1",DeviceType.DEV_EINGANG},
-          {"2",DeviceType.DEV_AUSGANG},
-          {"3",DeviceType.DEV_AST},
-          {"4",DeviceType.DEV_PRINTER},
-          {"5",DeviceType.DEV_BD},
-          {"6",DeviceType.DEV_BATTERIE},
+          {"1",DeviceType.DEV_IN},
+          {"2",DeviceType.DEV_OUT},
+          {"3",DeviceType.DEV_EXT},
+          {"4",DeviceType.DEV_LPT},
+          {"5",DeviceType.DEV_BFST},
+          {"6",DeviceType.DEV_AKKU},
           {"7",DeviceType.DEV_NETZ},
           {"8",DeviceType.DEV_MODUL},
           {"9",DeviceType.DEV_MODUL},
-          {"10",DeviceType.DEV_VERZOEG},
+          {"10",DeviceType.DEV_VERZ},
           {"11",DeviceType.DEV_FBF},
-          {"12",DeviceType.DEV_UNTZE},
-          {"13",DeviceType.DEV_VERZOEG},
-          {"15",DeviceType.DEV_LEI},
-          {"17",DeviceType.DEV_RING},
-          {"20",DeviceType.DEV_LOSCH},
-          {"21",DeviceType.DEV_HAUPTZENTRALE},
-          {"22",DeviceType.DEV_UNTZE},
-          {"24",DeviceType.DEV_AUSGANG},
-          {"25",DeviceType.DEV_PRINTER},
+          {"12",DeviceType.DEV_UZ},
+          {"13",DeviceType.DEV_VERZ},
+          {"15",DeviceType.DEV_LINE},
+          {"17",DeviceType.DEV_LOOP},
+          {"20",DeviceType.DEV_LOESCH},
+          {"21",DeviceType.DEV_HZ},
+          {"22",DeviceType.DEV_UZ},
+          {"24",DeviceType.DEV_OUT},
+          {"25",DeviceType.DEV_LPT},
         };
 
         
         #region implementation of ITextImport
         public override string ImportFileDescriptionText
         {
-            get { return multiLanguage._Text("Integral CSV Datei");}
+            get { return new multiLanguage._Text("Integral CSV Datei");}
         }
         #endregion
 
@@ -56,7 +56,7 @@ namespace EspaProgWin.TextImport
             get {
                 XmlStringBuilder str = new XmlStringBuilder();
                 str.XmlAppendFormat(@"<p>");
-                str.XmlAppendFormat(multiLanguage._Text(@"Der Export der Integral CSV-Datei geschieht aus dem IntegralText Tool des Integral Application Centers, über den Menüpunkt ""Datei -> Exportieren -> Lichtruf...""."));
+                str.XmlAppendFormat(new multiLanguage._Text(@"Der Export der Integral CSV-Datei geschieht aus dem IntegralText Tool des Integral Application Centers, über den Menüpunkt ""Datei -> Exportieren -> Lichtruf...""."));
                 str.XmlAppendFormat(@"</p>");
                 return str.ToString();
             }

@@ -12,7 +12,7 @@ namespace EspaProgWin.TextImport
 
         public override string ImportFileDescriptionText
         {
-            get { return multiLanguage._Text("Integral Excel Datei"); }
+            get { return new multiLanguage._Text("Integral Excel Datei"); }
         }
 
         public override string ImportHint
@@ -21,7 +21,7 @@ namespace EspaProgWin.TextImport
             {
                 XmlStringBuilder str = new XmlStringBuilder();
                 str.XmlAppendFormat(@"<p>");
-                str.XmlAppendFormat(multiLanguage._Text(
+                str.XmlAppendFormat(new multiLanguage._Text(
                   "Der Export der Integral-Textdaten im Excel-Format geschieht aus dem IntegralText Tool des Integral Application Centers über den Menüpunkt \"Bearbeiten -> Kopieren nach Excel...\". Die BMZ-Nr. ist in diesen Daten nicht enthalten und kann daher nicht übernommen werden."));
                 str.XmlAppendFormat(@"</p>");
                 return str.ToString();
@@ -31,26 +31,26 @@ namespace EspaProgWin.TextImport
 
         private Dictionary<string, DeviceType> m_typeMap = new Dictionary<string, DeviceType>() {
           {"Gruppe",DeviceType.DEV_GRPMELD},
-          {"Eingang",DeviceType.DEV_EINGANG},
-          {"Steuerung",DeviceType.DEV_AUSGANG},
-          {"Extern",DeviceType.DEV_AST},
-          {"Drucker",DeviceType.DEV_PRINTER},
-          {"Bedienfeld",DeviceType.DEV_BD},
-          {"Akku",DeviceType.DEV_BATTERIE},
+          {"Eingang",DeviceType.DEV_IN},
+          {"Steuerung",DeviceType.DEV_OUT},
+          {"Extern",DeviceType.DEV_EXT},
+          {"Drucker",DeviceType.DEV_LPT},
+          {"Bedienfeld",DeviceType.DEV_BFST},
+          {"Akku",DeviceType.DEV_AKKU},
           {"Netz",DeviceType.DEV_NETZ},
           {"ModulAktiv",DeviceType.DEV_MODUL},
           {"ModulPassiv",DeviceType.DEV_MODUL},
-          {"Verzögerung",DeviceType.DEV_VERZOEG},
+          {"Verzögerung",DeviceType.DEV_VERZ},
           {"Feuerwehrbedienfeld",DeviceType.DEV_FBF},
-          {"Teilzentrale",DeviceType.DEV_UNTZE},
-          {"Intervention",DeviceType.DEV_VERZOEG},
-          {"Leitung",DeviceType.DEV_LEI},
-          {"Ring",DeviceType.DEV_RING},
-          {"Löschbereich",DeviceType.DEV_LOSCH},
-          {"Hauptzentrale",DeviceType.DEV_HAUPTZENTRALE},
-          {"Unterzentrale",DeviceType.DEV_UNTZE},
-          {"Überwachte Steuerung",DeviceType.DEV_AUSGANG},
-          {"Externer Drucker",DeviceType.DEV_PRINTER},
+          {"Teilzentrale",DeviceType.DEV_UZ},
+          {"Intervention",DeviceType.DEV_VERZ},
+          {"Leitung",DeviceType.DEV_LINE},
+          {"Ring",DeviceType.DEV_LOOP},
+          {"Löschbereich",DeviceType.DEV_LOESCH},
+          {"Hauptzentrale",DeviceType.DEV_HZ},
+          {"Unterzentrale",DeviceType.DEV_UZ},
+          {"Überwachte Steuerung",DeviceType.DEV_OUT},
+          {"Externer Drucker",DeviceType.DEV_LPT},
         };
 
         /// <summary>

@@ -25,6 +25,17 @@ namespace EspaProgWin.TextImport
   }
 
   /// <summary>
+  /// A text import operation can be configured using this options. (Interpret &lt;enter&gt; as empty text element 
+  /// or ignore empty text element. This is a bit mask. Multiple options can be selected at the same time.
+  /// Do NOT relocate, because text import implementations exist in different assemblies!
+  /// </summary>
+  [Flags]
+  public enum ImportOptions {
+    None = 0,
+    NoEmptyTextElements = 0x01
+  }
+
+  /// <summary>
   /// Interface für alle Textimporte (Excel, Hekatron, Esser usw.)
   /// </summary>
   public interface ITextImport

@@ -16,7 +16,7 @@ namespace EspaProgWin.TextImport
             ITextImport importer = _element as ITextImport;
             if (importer != null)
             {
-                _str.XmlAppendFormat("<ph> {0} {1} ({2}) </ph>", multiLanguage._Text("Import "), importer.ImportFileDescriptionText, importer.ImportFileExtension);
+                _str.XmlAppendFormat("<ph> {0} {1} ({2}) </ph>", new multiLanguage._Text("Import "), importer.ImportFileDescriptionText, importer.ImportFileExtension);
                 _str.AppendFormat("{0}", importer.ImportHint);
                 _str.XmlAppendFormat("<p/>");
             }

@@ -7,8 +7,6 @@ namespace EspaProgWin.TextImport
   using EspaProgWin.DataClasses;
   using EspaProgWin.Printing;
 
-  using Hekatron;
-
   using Sylelia;
 
   using Reports;
@@ -58,7 +56,7 @@ namespace EspaProgWin.TextImport
             if ((s.Length > 0) || ((_options & ImportOptions.NoEmptyTextElements) == 0))
             {
 
-              var element = new ElementText(EventCodes.EC_TEXT, obj.isSteuerGrp() ? DeviceType.DEV_AE : DeviceType.DEV_GRPMELD, obj.getZentrale(), obj.getGruppe(), (ushort) obj.getMelder(), s);
+              var element = new ElementText(EventCodes.Alle_Ereignisse, obj.isSteuerGrp() ? DeviceType.DEV_AE : DeviceType.DEV_GRPMELD, obj.getZentrale(), obj.getGruppe(), (ushort) obj.getMelder(), s);
               // alle erfolgreich importierten Textelemente in Liste merken.
               l_list.Add(element);
               // event mit jedem erfolgreich importierten Textelement verarbeiten.
@@ -101,7 +99,7 @@ namespace EspaProgWin.TextImport
 
     public string ImportFileDescriptionText
     {
-      get { return multiLanguage._Text("Esser PRC Datei");}
+      get { return new multiLanguage._Text("Esser PRC Datei");}
     }
 
     public string ImportFileExtension
@@ -114,7 +112,7 @@ namespace EspaProgWin.TextImport
       get
       {
         XmlStringBuilder str = new XmlStringBuilder();
-        str.XmlAppendFormat(@"<p>{0}</p>", multiLanguage._Text("#EsserImportHintPrc"));
+        str.XmlAppendFormat(@"<p>{0}</p>", new multiLanguage._Text("#EsserImportHintPrc"));
         return str.ToString();
       }
     }

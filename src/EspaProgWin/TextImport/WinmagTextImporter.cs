@@ -90,7 +90,7 @@ namespace EspaProgWin.TextImport
           }
           if (type != DeviceType.DEV_NULL)
           {
-            var element = new ElementText(EventCodes.EC_TEXT, type, 0, gruppe, (ushort) melder, text);
+            var element = new ElementText(EventCodes.Alle_Ereignisse, type, 0, gruppe, (ushort) melder, text);
 
             elementList.Add(element);
             OnElementTextImported(new ElementTextImportedEventArgs() { ElementText = element, BytesProcessed = reader.BaseStream.Position - bytesReadSinceLastEvent });
@@ -144,7 +144,7 @@ namespace EspaProgWin.TextImport
 
     public string ImportFileDescriptionText
     {
-      get { return multiLanguage._Text("Winmag Txt Datei");}
+      get { return new multiLanguage._Text("Winmag Txt Datei");}
     }
 
     public string ImportFileExtension
@@ -157,7 +157,7 @@ namespace EspaProgWin.TextImport
       get
       {
         XmlStringBuilder str = new XmlStringBuilder();
-        str.XmlAppendFormat(@"<p>{0}</p>", multiLanguage._Text("#EsserImportHintWinmag"));
+        str.XmlAppendFormat(@"<p>{0}</p>", new multiLanguage._Text("#EsserImportHintWinmag"));
         return str.ToString();
       }
     }

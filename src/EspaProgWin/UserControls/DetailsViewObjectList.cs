@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using EspaProgWin.DataClasses;
 using EspaProgWin.Support;
-using Forms.EspaProgWin;
 
 namespace EspaProgWin.UserControls
 {

@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 using EspaProgWin.DataClasses;
 using EspaProgWin.Support;
-using Forms.EspaProgWin;
 
 namespace EspaProgWin.UserControls
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
-using Sylelia.Utils;
+using static Sylelia.Utils;
 using ObjectList;
 
 namespace EspaProgWin.UserControls

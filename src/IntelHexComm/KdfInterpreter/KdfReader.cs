@@ -1,16 +1,15 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Data;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text;
 using EspaProgWin.DataClasses;
 using EspaProgWin.Protocol;
 using EspaProgWin.Protocol.Settings.OutputSettings;
-using EspaProgWin.Transfer.DeviceVersionInfo;
+using static EspaProgWin.Transfer.DeviceVersionInfo;
 using IntelHexComm.Structures;
-using IntelHexComm.Structures.Kdf;
+using static IntelHexComm.Structures.Kdf;
 using Sylelia;
 using EspaProgWin.KdfInterpreter;
 
@@ -555,7 +554,7 @@ namespace IntelHexComm.KdfInterpreter
 				BMZ_ESPA_PortConfig portConfig = null;
 				switch (rel.Protokoll)
 				{
-					case TKDSio.SIO_PROTOKOLLE.SIO_ESPA_BMZ:
+					case SIOPROT_BMZ:
 						portConfig = _bmzPortConfig;
 						break;
 
@@ -586,19 +585,19 @@ namespace IntelHexComm.KdfInterpreter
 
 			switch (kdfSio.Paritaet)
 			{
-				case TKDSio.PARITAET_T.SIO_PARITAET_NONE:
+				case SIOPARITY_NONE:
 					portConfig.Parity = ParityBits.none;
 					break;
-				case TKDSio.PARITAET_T.SIO_PARITAET_ODD:
+				case SIOPARITY_ODD:
 					portConfig.Parity = ParityBits.odd;
 					break;
-				case TKDSio.PARITAET_T.SIO_PARITAET_EVEN:
+				case SIOPARITY_EVEN:
 					portConfig.Parity = ParityBits.even;
 					break;
-				case TKDSio.PARITAET_T.SIO_PARITAET_ZERO:
+				case SIOPARITY_0:
 					portConfig.Parity = ParityBits.zero;
 					break;
-				case TKDSio.PARITAET_T.SIO_PARITAET_ONE:
+				case SIOPARITY_1:
 					portConfig.Parity = ParityBits.one;
 					break;
 				default:
@@ -607,10 +606,10 @@ namespace IntelHexComm.KdfInterpreter
 			}
 			switch (kdfSio.StopBits)
 			{
-				case TKDSio.SIO_STOPBITS.SIO_STOP_1:
+				case STOPBITS_1:
 					portConfig.StopBit = StopBits.one;
 					break;
-				case TKDSio.SIO_STOPBITS.SIO_STOP_2:
+				case STOPBITS_2:
 					portConfig.StopBit = StopBits.two;
 					break;
 				default:
@@ -632,7 +631,7 @@ namespace IntelHexComm.KdfInterpreter
 			switch (this.m_deviceType)
 			{
 				case HardwareType.HW_ADP_ESPA:
-					_espaConfig.TextWaitTime = _espaConfig.TextWaitTime / 1000;
+					_espaConfig.TextWaitTime = (ushort)(_espaConfig.TextWaitTime / 1000);
 					break;
 			}
 
@@ -779,8 +778,8 @@ namespace IntelHexComm.KdfInterpreter
 			rule.Name = getString<ushort>(info.Name);
 			rule.AlarmTXCount = info.TxCount;
 			rule.CustomMessage = getString<ushort>(info.OriginalText);
-			rule.DetectorGroupRangeEnd = info.ObjBis.gruppe;
-			rule.DetectorGroupRangeStart = info.ObjVon.gruppe;
+			rule.DetectorGroupRangeEnd = (int)info.ObjBis.gruppe;
+			rule.DetectorGroupRangeStart = (int)info.ObjVon.gruppe;
 			rule.DetectorRangeEnd = info.ObjBis.melder;
 			rule.DetectorRangeStart = info.ObjVon.melder;
 			rule.EventEnumCode = kdfCodeToEventCode(info.Code);

@@ -4,7 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using IntelHexComm;
 using IntelHexComm.Structures;
-using IntelHexComm.Structures.Kdf;
+using static IntelHexComm.Structures.Kdf;
 using EspaProgWin.Protocol;
 using OutputSettings = EspaProgWin.Protocol.Settings.OutputSettings;
 using SyleliaHelper = Sylelia.Utils;
@@ -278,7 +278,7 @@ namespace IntelHexComm.KdfInterpreter
                 byte[] dataCopy = new byte[data.Length];
                 Buffer.BlockCopy(data, 0, dataCopy, 0, data.Length);
                 header.df[dataFieldIndex].Adr = lastKdfAddress;
-                header.df[dataFieldIndex].Ident = identToByte((char)dataCopy[0]);
+                header.df[dataFieldIndex].Ident = dataCopy.Length > 0 ? identToByte((char)dataCopy[0]) : (byte)0;
                 header.df[dataFieldIndex].FieldNum = 0;
                 preCopyBlockModify(ref header.df[dataFieldIndex], ref dataCopy);
                 Buffer.BlockCopy(dataCopy, 0, _kdf, (int)lastKdfAddress, dataCopy.Length);

@@ -20,12 +20,12 @@ namespace EspaProgWin.Support.Placeholder
         /// </summary>
         public override string GetLabelText()
         {
-            return multiLanguage._Text("Adress-Text");
+            return new multiLanguage._Text("Adress-Text");
         }
 
         public override string GetDescriptionText()
         {
-            return multiLanguage._Text("Text der BMZ für die Elementadresse.");
+            return new multiLanguage._Text("Text der BMZ für die Elementadresse.");
         }
 
         /// <summary>

@@ -20,12 +20,12 @@ namespace EspaProgWin.Support.Placeholder
         /// </summary>
         public override string GetLabelText()
         {
-            return multiLanguage._Text("Event-Appearance-Text");
+            return new multiLanguage._Text("Event-Appearance-Text");
         }
 
         public override string GetDescriptionText()
         {
-            return multiLanguage._Text("Kennzeichen für das Auftreten (Kommen) oder Verschwinden (Gehen) des Ereignisses.");
+            return new multiLanguage._Text("Kennzeichen für das Auftreten (Kommen) oder Verschwinden (Gehen) des Ereignisses.");
         }
 
         /// <summary>

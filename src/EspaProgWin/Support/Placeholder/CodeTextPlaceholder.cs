@@ -20,12 +20,12 @@ namespace EspaProgWin.Support.Placeholder
         /// </summary>
         public override string GetLabelText()
         {
-            return multiLanguage._Text("Code-Text");
+            return new multiLanguage._Text("Code-Text");
         }
 
         public override string GetDescriptionText()
         {
-            return multiLanguage._Text("Generierter Text des Ereigniscodes (über EspaProg-Win manipulierbar).");
+            return new multiLanguage._Text("Generierter Text des Ereigniscodes (über EspaProg-Win manipulierbar).");
         }
 
         /// <summary>

@@ -20,12 +20,12 @@ namespace EspaProgWin.Support.Placeholder
         /// </summary>
         public override string GetLabelText()
         {
-            return multiLanguage._Text("ElementId-Host-Text");
+            return new multiLanguage._Text("ElementId-Host-Text");
         }
 
         public override string GetDescriptionText()
         {
-            return multiLanguage._Text("Element-ID des Objektes, Host-Teil");
+            return new multiLanguage._Text("Element-ID des Objektes, Host-Teil");
         }
 
         /// <summary>

@@ -20,12 +20,12 @@ namespace EspaProgWin.Support.Placeholder
         /// </summary>
         public override string GetLabelText()
         {
-            return multiLanguage._Text("Element-Text");
+            return new multiLanguage._Text("Element-Text");
         }
 
         public override string GetDescriptionText()
         {
-            return multiLanguage._Text("Kundentext der BMZ für das Element.");
+            return new multiLanguage._Text("Kundentext der BMZ für das Element.");
         }
 
         /// <summary>

@@ -20,12 +20,12 @@ namespace EspaProgWin.Support.Placeholder
         /// </summary>
         public override string GetLabelText()
         {
-            return multiLanguage._Text("Event-Date-Text");
+            return new multiLanguage._Text("Event-Date-Text");
         }
 
         public override string GetDescriptionText()
         {
-            return multiLanguage._Text("Datum des Auftretens des Ereingisses");
+            return new multiLanguage._Text("Datum des Auftretens des Ereingisses");
         }
 
         /// <summary>

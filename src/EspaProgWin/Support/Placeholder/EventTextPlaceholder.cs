@@ -20,12 +20,12 @@ namespace EspaProgWin.Support.Placeholder
         /// </summary>
         public override string GetLabelText()
         {
-            return multiLanguage._Text("Ereignis-Text");
+            return new multiLanguage._Text("Ereignis-Text");
         }
 
         public override string GetDescriptionText()
         {
-            return multiLanguage._Text("Beschreibungstext der BMZ für die Art des Ereignisses.");
+            return new multiLanguage._Text("Beschreibungstext der BMZ für die Art des Ereignisses.");
         }
 
         /// <summary>

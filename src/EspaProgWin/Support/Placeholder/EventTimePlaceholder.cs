@@ -20,12 +20,12 @@ namespace EspaProgWin.Support.Placeholder
         /// </summary>
         public override string GetLabelText()
         {
-            return multiLanguage._Text("Event-Time-Text");
+            return new multiLanguage._Text("Event-Time-Text");
         }
 
         public override string GetDescriptionText()
         {
-            return multiLanguage._Text("Zeit des Auftretens des Ereignisses");
+            return new multiLanguage._Text("Zeit des Auftretens des Ereignisses");
         }
 
         /// <summary>

@@ -20,12 +20,12 @@ namespace EspaProgWin.Support.Placeholder
         /// </summary>
         public override string GetLabelText()
         {
-            return multiLanguage._Text("Großeltern-Text");
+            return new multiLanguage._Text("Großeltern-Text");
         }
 
         public override string GetDescriptionText()
         {
-            return multiLanguage._Text("Kundentext der BMZ für die Großelternebene des Elements.");
+            return new multiLanguage._Text("Kundentext der BMZ für die Großelternebene des Elements.");
         }
 
         /// <summary>

@@ -20,13 +20,13 @@ namespace EspaProgWin.Support.Placeholder
         /// </summary>
         public override string GetLabelText()
         {
-            return multiLanguage._Text("HexCode-Text");
+            return new multiLanguage._Text("HexCode-Text");
         }
 
         public override string GetDescriptionText()
         {
-            return multiLanguage._Text("Beliebiger Hexadezimalwert für 1 Byte (00...FF)") + "\r\n" +
-                   multiLanguage._Text("z.B. \"[X1F]\" fuer 0x1F");
+            return new multiLanguage._Text("Beliebiger Hexadezimalwert für 1 Byte (00...FF)") + "\r\n" +
+                   new multiLanguage._Text("z.B. \"[X1F]\" fuer 0x1F");
         }
 
 

@@ -10,12 +10,12 @@ namespace EspaProgWin.Support.Placeholder
         }
         public override string GetLabelText()
         {
-            return multiLanguage._Text("NewLine-Text");
+            return new multiLanguage._Text("NewLine-Text");
         }
 
         public override string GetDescriptionText()
         {
-            return multiLanguage._Text("Zeilenumbruch ([CR][LF])");
+            return new multiLanguage._Text("Zeilenumbruch ([CR][LF])");
         }
 
         public override Placeholder.Type Id

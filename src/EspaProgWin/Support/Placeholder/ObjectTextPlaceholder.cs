@@ -20,13 +20,13 @@ namespace EspaProgWin.Support.Placeholder
         /// </summary>
         public override string GetLabelText()
         {
-            return multiLanguage._Text("Objekt-Text");
+            return new multiLanguage._Text("Objekt-Text");
         }
 
         public override string GetDescriptionText()
         {
-            return multiLanguage._Text("Generierte Standardausgabe für die Objekt-Informationen des Elements,") + "\r\n" +
-                multiLanguage._Text("(für Melder z.B. Gruppe/Melder, sonst eine Kombination aus Typ-Text und Adress-Text).");
+            return new multiLanguage._Text("Generierte Standardausgabe für die Objekt-Informationen des Elements,") + "\r\n" +
+                new multiLanguage._Text("(für Melder z.B. Gruppe/Melder, sonst eine Kombination aus Typ-Text und Adress-Text).");
         }
 
         /// <summary>

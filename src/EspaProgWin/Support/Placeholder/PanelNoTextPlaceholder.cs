@@ -11,12 +11,12 @@ namespace EspaProgWin.Support.Placeholder
 
         public override string GetLabelText()
         {
-            return multiLanguage._Text("PanelNo-Text");
+            return new multiLanguage._Text("PanelNo-Text");
         }
 
         public override string GetDescriptionText()
         {
-            return multiLanguage._Text("Zentralennummer der BMZ");
+            return new multiLanguage._Text("Zentralennummer der BMZ");
         }
 
         public override Placeholder.Type Id

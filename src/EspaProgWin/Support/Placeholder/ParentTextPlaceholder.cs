@@ -20,12 +20,12 @@ namespace EspaProgWin.Support.Placeholder
         /// </summary>
         public override string GetLabelText()
         {
-            return multiLanguage._Text("Eltern-Text");
+            return new multiLanguage._Text("Eltern-Text");
         }
 
         public override string GetDescriptionText()
         {
-            return multiLanguage._Text("Kundentext der BMZ für die Elternebene des Elements.");
+            return new multiLanguage._Text("Kundentext der BMZ für die Elternebene des Elements.");
         }
 
         /// <summary>

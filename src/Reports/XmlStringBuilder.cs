@@ -1,0 +1,42 @@
+using System.Security;
+using System.Text;
+
+namespace Reports
+{
+  /// <summary>
+  /// Baut den XML-Text eines Reports auf. XmlAppendFormat maskiert die Argumente für XML,
+  /// AppendFormat und Append übernehmen den Text unverändert.
+  /// </summary>
+  public class XmlStringBuilder
+  {
+    private StringBuilder m_builder = new StringBuilder();
+
+    public XmlStringBuilder XmlAppendFormat(string _format, params object[] _args)
+    {
+      object[] escaped = new object[_args.Length];
+      for (int i = 0; i < _args.Length; i++)
+      {
+        escaped[i] = _args[i] == null ? "" : SecurityElement.Escape(_args[i].ToString());
+      }
+      m_builder.AppendFormat(_format, escaped);
+      return this;
+    }
+
+    public XmlStringBuilder AppendFormat(string _format, params object[] _args)
+    {
+      m_builder.AppendFormat(_format, _args);
+      return this;
+    }
+
+    public XmlStringBuilder Append(string _text)
+    {
+      m_builder.Append(_text);
+      return this;
+    }
+
+    public override string ToString()
+    {
+      return m_builder.ToString();
+    }
+  }
+}

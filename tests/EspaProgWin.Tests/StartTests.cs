@@ -1,0 +1,13 @@
+using Xunit;
+
+namespace EspaProgWin.Tests
+{
+    public class StartTests
+    {
+        [Fact]
+        public void TextReturnsKeyWithoutEntry()
+        {
+            Assert.Equal("#KeinEintrag", MainWindow._Text("#KeinEintrag"));
+        }
+    }
+}
