@@ -4,6 +4,8 @@ using System.Globalization;
 using System.IO;
 using System.Windows.Forms;
 using EspaProgWin.multiLanguage;
+using EspaProgWin.Support;
+using EspaProgWin.TextImport;
 
 namespace EspaProgWin
 {
@@ -57,11 +59,178 @@ namespace EspaProgWin
 
         #endregion
 
+        private string m_fileName = "";
+
         public MainWindow()
         {
-            Text = "EspaProg-Win";
-            Size = new System.Drawing.Size(1000, 700);
+            InitializeComponent();
             MultiLanguageSupport.ApplyOnControl(this);
+
+            MyApplication.MainWindow = mainView;
+            mainView.RefreshViews();
+            buildProtocolMenu();
+            buildImportMenu();
+            InitializeDeviceMenu();
+
+            ModificationTracker.ModifiedChanged += ModificationTracker_ModifiedChanged;
+            Disposed += (sender, e) => ModificationTracker.ModifiedChanged -= ModificationTracker_ModifiedChanged;
+            updateTitle();
         }
+
+        #region Erweiterungen in weiteren Dateien der Klasse
+
+        /// <summary>
+        /// Füllt das Menü "Gerät" (menuDevice): USB-Module, Trennen, Info, Übertragen.
+        /// </summary>
+        partial void InitializeDeviceMenu();
+
+        /// <summary>
+        /// Datei > Drucken...: Druckvorschau und Druck der Konfiguration.
+        /// </summary>
+        partial void PrintConfiguration();
+
+        #endregion
+
+        private void ModificationTracker_ModifiedChanged(object sender, EventArgs e)
+        {
+            updateTitle();
+        }
+
+        private void updateTitle()
+        {
+            string title = "EspaProg-Win";
+            if (!string.IsNullOrEmpty(m_fileName))
+                title += " - " + Path.GetFileName(m_fileName);
+            if (ModificationTracker.IsModified())
+                title += " *";
+            Text = title;
+        }
+
+        #region Menü Datei
+
+        private void menuFileOpen_Click(object sender, EventArgs e)
+        {
+            using (OpenFileDialog dlg = new OpenFileDialog())
+            {
+                dlg.Filter = _Text("KDF-Dateien") + " (*.kdf)|*.kdf|" + _Text("Alle Dateien") + " (*.*)|*.*";
+                if (dlg.ShowDialog(this) != DialogResult.OK)
+                    return;
+
+                if (!mainView.OpenKdf(dlg.FileName))
+                {
+                    MessageBox.Show(this, string.Format(_Text("Die Datei {0} ist keine gültige KDF-Datei."), dlg.FileName), Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    return;
+                }
+                m_fileName = dlg.FileName;
+                updateProtocolMenu();
+                buildImportMenu();
+                updateTitle();
+            }
+        }
+
+        private void menuFileSaveAs_Click(object sender, EventArgs e)
+        {
+            using (SaveFileDialog dlg = new SaveFileDialog())
+            {
+                dlg.Filter = _Text("KDF-Dateien") + " (*.kdf)|*.kdf";
+                dlg.DefaultExt = "kdf";
+                dlg.FileName = Path.GetFileName(m_fileName);
+                if (dlg.ShowDialog(this) != DialogResult.OK)
+                    return;
+
+                mainView.SaveKdf(dlg.FileName);
+                m_fileName = dlg.FileName;
+                updateTitle();
+            }
+        }
+
+        private void menuFilePrint_Click(object sender, EventArgs e)
+        {
+            PrintConfiguration();
+        }
+
+        private void menuFileExit_Click(object sender, EventArgs e)
+        {
+            Close();
+        }
+
+        #endregion
+
+        #region Menü Protokoll
+
+        private void buildProtocolMenu()
+        {
+            menuProtocol.DropDownItems.Clear();
+            foreach (string protocol in mainView.ProtocolDataSelector.GetSupportedProtocolStrings())
+            {
+                ToolStripMenuItem item = new ToolStripMenuItem(protocol);
+                item.Click += menuProtocolItem_Click;
+                menuProtocol.DropDownItems.Add(item);
+            }
+            updateProtocolMenu();
+        }
+
+        private void updateProtocolMenu()
+        {
+            foreach (ToolStripMenuItem item in menuProtocol.DropDownItems)
+            {
+                item.Checked = (item.Text == mainView.ProtocolDataSelector.ProtocolString);
+            }
+        }
+
+        private void menuProtocolItem_Click(object sender, EventArgs e)
+        {
+            SelectProtocol(((ToolStripMenuItem)sender).Text);
+        }
+
+        /// <summary>
+        /// Wählt das Protokoll der BMZ und baut Ansichten und Import-Menü neu auf.
+        /// </summary>
+        private void SelectProtocol(string _protocolString)
+        {
+            mainView.SetProtocol(_protocolString);
+            updateProtocolMenu();
+            buildImportMenu();
+        }
+
+        #endregion
+
+        #region Menü Import
+
+        private void buildImportMenu()
+        {
+            menuImport.DropDownItems.Clear();
+            foreach (ITextImport importer in mainView.ProtocolDataProvider.GetAvaliableTextImporter())
+            {
+                ToolStripMenuItem item = new ToolStripMenuItem(importer.ImportFileDescriptionText + "...");
+                item.Tag = importer;
+                item.ToolTipText = importer.ImportHint;
+                item.Click += menuImportItem_Click;
+                menuImport.DropDownItems.Add(item);
+            }
+            menuImport.Enabled = (menuImport.DropDownItems.Count > 0);
+        }
+
+        private void menuImportItem_Click(object sender, EventArgs e)
+        {
+            ITextImport importer = (ITextImport)((ToolStripMenuItem)sender).Tag;
+            using (OpenFileDialog dlg = new OpenFileDialog())
+            {
+                dlg.Filter = string.Format("{0} ({1})|{1}", importer.ImportFileDescriptionText, importer.ImportFileExtension);
+                if (dlg.ShowDialog(this) != DialogResult.OK)
+                    return;
+
+                try
+                {
+                    mainView.ImportElementTexts(importer, dlg.FileName);
+                }
+                catch (Exception ex)
+                {
+                    MessageBox.Show(this, ex.Message, importer.ImportFileDescriptionText, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                }
+            }
+        }
+
+        #endregion
     }
 }

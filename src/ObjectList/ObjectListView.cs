@@ -223,14 +223,12 @@ namespace ObjectList
 			for (int i = 0; i < Columns.Count; i++)
 			{
 				if (m_adapterPrototype.GetWidth(i) >= 0) continue;
-				AutoResizeColumn(i, ColumnHeaderAutoResizeStyle.HeaderSize);
-				int headerWidth = Columns[i].Width;
-				if (Items.Count > 0)
+				int width = TextRenderer.MeasureText(Columns[i].Text, Font).Width;
+				foreach (ListViewItem item in Items)
 				{
-					AutoResizeColumn(i, ColumnHeaderAutoResizeStyle.ColumnContent);
-					if (Columns[i].Width < headerWidth)
-						Columns[i].Width = headerWidth;
+					width = Math.Max(width, TextRenderer.MeasureText(item.SubItems[i].Text, Font).Width);
 				}
+				Columns[i].Width = width + 12;
 			}
 			if (AutoSizeLastColumn && Columns.Count > 0)
 				Columns[Columns.Count - 1].Width = -2;

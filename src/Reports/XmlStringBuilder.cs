@@ -1,3 +1,4 @@
+using System;
 using System.Security;
 using System.Text;
 
@@ -16,7 +17,7 @@ namespace Reports
       object[] escaped = new object[_args.Length];
       for (int i = 0; i < _args.Length; i++)
       {
-        escaped[i] = _args[i] == null ? "" : SecurityElement.Escape(_args[i].ToString());
+        escaped[i] = _args[i] is IFormattable ? _args[i] : _args[i] == null ? "" : SecurityElement.Escape(_args[i].ToString());
       }
       m_builder.AppendFormat(_format, escaped);
       return this;

@@ -9,7 +9,7 @@ namespace EspaProgWin.Transfer
 	/// Use as a singleton, generates device connection events, issues 
 	/// <c>TransferHelper</c> commands to remote device
 	/// </summary>
-	public class DeviceRequestSender
+	public class DeviceRequestSender : EspaProgWin.Support.IUsbDeviceRequest
 	{
 		private enum WorkerState
 		{
@@ -63,6 +63,29 @@ namespace EspaProgWin.Transfer
 		{
 			m_worker.CancelAsync();
 		}
+
+		#region IUsbDeviceRequest Members
+		public void SendDataRequest(IhexRecord request)
+		{
+			Request = request;
+		}
+
+		public void SendDataRequest(IhexRecord request, Int32 timeout)
+		{
+			Timeout = timeout;
+			Request = request;
+		}
+
+		public byte[] GetLastResponse()
+		{
+			return LastResponse;
+		}
+
+		public void StopDataRequest()
+		{
+			Request = null;
+		}
+		#endregion
 
 		private void m_worker_DoWork(object sender, DoWorkEventArgs e)
 		{

@@ -1,0 +1,177 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Printing;
+using System.Xml;
+
+namespace Reports
+{
+  /// <summary>
+  /// Druckdokument für einen XML-Report (XmlStringBuilder): gibt Überschrift (report caption), Überschriften (h),
+  /// Absätze (p, ph) und Tabellen (t, Zeilen r/h aus Zellen c/ch gleicher Breite) seitenweise aus.
+  /// </summary>
+  public class ReportDocument : PrintDocument
+  {
+    private class Cell
+    {
+      public string Text;
+      public Font Font;
+      public HAlign Align;
+    }
+
+    private class Row
+    {
+      public List<Cell> Cells = new List<Cell>();
+      public int Columns = 1;
+      public bool ShowBorder;
+    }
+
+    private const float m_padding = 2;
+
+    private Font m_captionFont = new Font(FontFamily.GenericSansSerif, 14, FontStyle.Bold);
+    private Font m_headingFont = new Font(FontFamily.GenericSansSerif, 11, FontStyle.Bold);
+    private Font m_boldFont = new Font(FontFamily.GenericSansSerif, 9, FontStyle.Bold);
+    private Font m_font = new Font(FontFamily.GenericSansSerif, 9);
+
+    private List<Row> m_rows = new List<Row>();
+    private int m_nextRow;
+
+    public ReportDocument(string _reportXml)
+    {
+      XmlDocument doc = new XmlDocument();
+      doc.LoadXml(_reportXml);
+
+      string caption = doc.DocumentElement.GetAttribute("caption");
+      DocumentName = caption;
+      AddRow(new Cell { Text = caption, Font = m_captionFont, Align = HAlign.center });
+      AddRow(new Cell { Text = "", Font = m_font });
+
+      foreach (XmlNode node in doc.DocumentElement.ChildNodes)
+      {
+        XmlElement element = node as XmlElement;
+        if (element == null)
+          continue;
+
+        switch (element.Name)
+        {
+          case "h": AddRow(new Cell { Text = element.InnerText.Trim(), Font = m_headingFont }); break;
+          case "p": AddRow(new Cell { Text = element.InnerText.Trim(), Font = m_font }); break;
+          case "ph": AddRow(new Cell { Text = element.InnerText.Trim(), Font = m_boldFont }); break;
+          case "t": AddTable(element); break;
+        }
+      }
+    }
+
+    private void AddRow(Cell _cell)
+    {
+      Row row = new Row();
+      row.Cells.Add(_cell);
+      m_rows.Add(row);
+    }
+
+    private void AddTable(XmlElement _table)
+    {
+      bool showBorder = _table.GetAttribute("showBorder") == "true";
+      List<Row> rows = new List<Row>();
+      int columns = 1;
+
+      foreach (XmlNode rowNode in _table.ChildNodes)
+      {
+        if (rowNode.Name != "r" && rowNode.Name != "h")
+          continue;
+
+        Row row = new Row { ShowBorder = showBorder };
+        foreach (XmlNode cellNode in rowNode.ChildNodes)
+        {
+          if (cellNode.Name == "c" || cellNode.Name == "ch")
+          {
+            row.Cells.Add(new Cell
+            {
+              Text = cellNode.InnerText.Trim(),
+              Font = cellNode.Name == "ch" ? m_boldFont : m_font,
+              Align = HAlign.left
+            });
+          }
+        }
+        columns = Math.Max(columns, row.Cells.Count);
+        rows.Add(row);
+      }
+
+      rows.ForEach(row => row.Columns = columns);
+      m_rows.AddRange(rows);
+    }
+
+    protected override void OnBeginPrint(PrintEventArgs e)
+    {
+      m_nextRow = 0;
+      base.OnBeginPrint(e);
+    }
+
+    protected override void OnPrintPage(PrintPageEventArgs e)
+    {
+      base.OnPrintPage(e);
+
+      Rectangle bounds = e.MarginBounds;
+      float y = bounds.Top;
+
+      while (m_nextRow < m_rows.Count)
+      {
+        Row row = m_rows[m_nextRow];
+        float cellWidth = (float)bounds.Width / row.Columns;
+        float height = 0;
+
+        foreach (Cell cell in row.Cells)
+        {
+          string text = cell.Text.Length > 0 ? cell.Text : " ";
+          height = Math.Max(height, e.Graphics.MeasureString(text, cell.Font, (int)(cellWidth - 2 * m_padding)).Height);
+        }
+        height += 2 * m_padding;
+
+        // Seite voll: die Zeile beginnt die nächste Seite (außer sie ist allein schon höher als die Seite)
+        if (y + height > bounds.Bottom && y > bounds.Top)
+          break;
+
+        for (int i = 0; i < row.Cells.Count; ++i)
+        {
+          RectangleF rect = new RectangleF(bounds.Left + i * cellWidth, y, cellWidth, height);
+          using (StringFormat format = new StringFormat())
+          {
+            format.Alignment = ToStringAlignment(row.Cells[i].Align);
+            format.FormatFlags = StringFormatFlags.NoClip;
+            RectangleF textRect = new RectangleF(rect.X + m_padding, rect.Y + m_padding, rect.Width - 2 * m_padding, rect.Height - 2 * m_padding);
+            e.Graphics.DrawString(row.Cells[i].Text, row.Cells[i].Font, Brushes.Black, textRect, format);
+          }
+          if (row.ShowBorder)
+            e.Graphics.DrawRectangle(Pens.Black, rect.X, rect.Y, rect.Width, rect.Height);
+        }
+
+        y += height;
+        ++m_nextRow;
+      }
+
+      e.HasMorePages = m_nextRow < m_rows.Count;
+    }
+
+    private static StringAlignment ToStringAlignment(HAlign _align)
+    {
+      switch (_align)
+      {
+        case HAlign.center: return StringAlignment.Center;
+        case HAlign.right: return StringAlignment.Far;
+        default: return StringAlignment.Near;
+      }
+    }
+
+    protected override void Dispose(bool disposing)
+    {
+      if (disposing)
+      {
+        m_captionFont.Dispose();
+        m_headingFont.Dispose();
+        m_boldFont.Dispose();
+        m_font.Dispose();
+      }
+      base.Dispose(disposing);
+    }
+  }
+}
