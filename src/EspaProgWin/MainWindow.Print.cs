@@ -12,7 +12,15 @@ namespace EspaProgWin
             string caption = "EspaProg-Win " + _Text("Konfiguration");
             if (!string.IsNullOrEmpty(m_fileName))
                 caption += " " + Path.GetFileName(m_fileName);
-            string report = mainView.CreateReport(caption);
+            ShowReportPreview(mainView.CreateReport(caption));
+        }
+
+        /// <summary>
+        /// Zeigt einen Report (XML) in der Druckvorschau, aus der er gedruckt wird.
+        /// </summary>
+        private void ShowReportPreview(string _report)
+        {
+            string report = _report;
 
             using (ReportDocument document = new ReportDocument(report))
             using (PrintPreviewDialog dialog = new PrintPreviewDialog())

@@ -4,6 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.Windows.Forms;
 using EspaProgWin.multiLanguage;
+using EspaProgWin.Printing;
 using EspaProgWin.Support;
 using EspaProgWin.TextImport;
 
@@ -204,11 +205,23 @@ namespace EspaProgWin
             {
                 ToolStripMenuItem item = new ToolStripMenuItem(importer.ImportFileDescriptionText + "...");
                 item.Tag = importer;
-                item.ToolTipText = importer.ImportHint;
                 item.Click += menuImportItem_Click;
                 menuImport.DropDownItems.Add(item);
             }
+            if (menuImport.DropDownItems.Count > 0)
+            {
+                menuImport.DropDownItems.Add(new ToolStripSeparator());
+                menuImport.DropDownItems.Add(_Text("Hinweise zum Import..."), null, menuImportHints_Click);
+            }
             menuImport.Enabled = (menuImport.DropDownItems.Count > 0);
+        }
+
+        private void menuImportHints_Click(object sender, EventArgs e)
+        {
+            ReportHelper report = new ReportHelper();
+            report.StartReport(_Text("Hinweise zum Import"));
+            report.ReportElements("", mainView.ProtocolDataProvider.GetAvaliableTextImporter(), new ImporterReportMaker(), true);
+            ShowReportPreview(report.FinishReport());
         }
 
         private void menuImportItem_Click(object sender, EventArgs e)

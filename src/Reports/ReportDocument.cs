@@ -111,45 +111,70 @@ namespace Reports
     {
       base.OnPrintPage(e);
 
-      Rectangle bounds = e.MarginBounds;
-      float y = bounds.Top;
+      if (PrintController.IsPreview)
+      {
+        e.HasMorePages = DrawPage(e.Graphics, e.MarginBounds);
+        return;
+      }
+
+      // Monos Drucker-Graphics zeichnet Text in falscher Größe und Lage: die Seite geht wie in der Vorschau
+      // gezeichnet, in dreifacher Auflösung, als Bild zum Drucker
+      using (Bitmap page = new Bitmap(e.PageBounds.Width * 3, e.PageBounds.Height * 3))
+      {
+        using (Graphics graphics = Graphics.FromImage(page))
+        {
+          graphics.Clear(Color.White);
+          graphics.ScaleTransform(3, 3);
+          e.HasMorePages = DrawPage(graphics, e.MarginBounds);
+        }
+        e.Graphics.DrawImage(page, e.PageBounds);
+      }
+    }
+
+    /// <summary>
+    /// Zeichnet die Zeilen ab m_nextRow, bis die Seite voll ist.
+    /// </summary>
+    /// <returns>true, wenn noch Zeilen für weitere Seiten bleiben</returns>
+    private bool DrawPage(Graphics _graphics, Rectangle _bounds)
+    {
+      float y = _bounds.Top;
 
       while (m_nextRow < m_rows.Count)
       {
         Row row = m_rows[m_nextRow];
-        float cellWidth = (float)bounds.Width / row.Columns;
+        float cellWidth = (float)_bounds.Width / row.Columns;
         float height = 0;
 
         foreach (Cell cell in row.Cells)
         {
           string text = cell.Text.Length > 0 ? cell.Text : " ";
-          height = Math.Max(height, e.Graphics.MeasureString(text, cell.Font, (int)(cellWidth - 2 * m_padding)).Height);
+          height = Math.Max(height, _graphics.MeasureString(text, cell.Font, (int)(cellWidth - 2 * m_padding)).Height);
         }
         height += 2 * m_padding;
 
         // Seite voll: die Zeile beginnt die nächste Seite (außer sie ist allein schon höher als die Seite)
-        if (y + height > bounds.Bottom && y > bounds.Top)
+        if (y + height > _bounds.Bottom && y > _bounds.Top)
           break;
 
         for (int i = 0; i < row.Cells.Count; ++i)
         {
-          RectangleF rect = new RectangleF(bounds.Left + i * cellWidth, y, cellWidth, height);
+          RectangleF rect = new RectangleF(_bounds.Left + i * cellWidth, y, cellWidth, height);
           using (StringFormat format = new StringFormat())
           {
             format.Alignment = ToStringAlignment(row.Cells[i].Align);
             format.FormatFlags = StringFormatFlags.NoClip;
             RectangleF textRect = new RectangleF(rect.X + m_padding, rect.Y + m_padding, rect.Width - 2 * m_padding, rect.Height - 2 * m_padding);
-            e.Graphics.DrawString(row.Cells[i].Text, row.Cells[i].Font, Brushes.Black, textRect, format);
+            _graphics.DrawString(row.Cells[i].Text, row.Cells[i].Font, Brushes.Black, textRect, format);
           }
           if (row.ShowBorder)
-            e.Graphics.DrawRectangle(Pens.Black, rect.X, rect.Y, rect.Width, rect.Height);
+            _graphics.DrawRectangle(Pens.Black, rect.X, rect.Y, rect.Width, rect.Height);
         }
 
         y += height;
         ++m_nextRow;
       }
 
-      e.HasMorePages = m_nextRow < m_rows.Count;
+      return m_nextRow < m_rows.Count;
     }
 
     private static StringAlignment ToStringAlignment(HAlign _align)

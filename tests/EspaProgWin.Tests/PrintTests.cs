@@ -67,8 +67,8 @@ namespace EspaProgWin.Tests
             var expected = new[] {
                 new[] { "ESPA Einstellungen", "\"[C] [E]\"" }, new[] { "Meldungseinstellungen", "Kommt" },
                 new[] { "Eingangsprotokoll", "ESSER" }, new[] { "Ausgangsprotokoll", "1200" },
-                new[] { "Schnittstelle BMZ", "600" }, new[] { "Schnittstelle ESPA", "1200" },
-                new[] { "Regeln", "Feuer" }, new[] { "Regelausnahmen", "Keller" },
+                new[] { "BMZ-Schnittstelle", "600" }, new[] { "ESPA-Schnittstelle", "1200" },
+                new[] { "Regeln", "Feuer" }, new[] { "Ausnahmen", "Keller" },
                 new[] { "Empfänger", "Station 2102" }, new[] { "Empfängergruppen", "Alle" },
                 new[] { "Elementtexte", "Flur EG" }, new[] { "Codetexte", "Feueralarm" },
                 new[] { "Zeichenkonvertierung", "'ä' (0x00E4)" } };

@@ -36,6 +36,7 @@ namespace EspaProgWin.Forms
             }
 
             txtTextRule.Text = m_textRuleHelper.TextRule;
+            txtTextRule.Select(txtTextRule.TextLength, 0);
             UpdatePreview();
         }
 

@@ -52,6 +52,7 @@ namespace EspaProgWin.UserControls
             InitializeComponent();
             // Protokoll des leeren allgemeinen Datensatzes
             SetProtocol(Sylelia.Utils.buffer_to_struct<TKDAllgemein>(FixKdf.TKDAllgemein).Protocol);
+            espaConfig.DefaultTextRule = m_protocolDataProvider.DefaultTextRule;
         }
 
         #region Provider
