@@ -53,6 +53,11 @@ namespace EspaProgWin.UserControls
             // Protokoll des leeren allgemeinen Datensatzes
             SetProtocol(Sylelia.Utils.buffer_to_struct<TKDAllgemein>(FixKdf.TKDAllgemein).Protocol);
             espaConfig.DefaultTextRule = m_protocolDataProvider.DefaultTextRule;
+            SerialConfig comParameter = OutputSettingsProvider.DefaultComParameter;
+            m_espaPortConfig.Baudrate = comParameter.Baudrate;
+            m_espaPortConfig.DataBits = (byte)comParameter.DataBits;
+            m_espaPortConfig.Parity = comParameter.ParityBits;
+            m_espaPortConfig.StopBit = comParameter.StopBits;
         }
 
         #region Provider
