@@ -219,7 +219,7 @@ namespace EspaProgWin.Tests
             KdfHelper.BuildCodeTextList(codeTexts, texts);
             Assert.Equal("Feuer", codeTexts.Single(t => t.EventCode == EventCodes.Alarme).Text);
 
-            // DECISION 12: valid device types lie strictly between DEV_UE and DEV_MAX
+            // gültige Gerätetypen liegen echt zwischen DEV_UE und DEV_MAX
             Assert.Equal(DeviceType.DEV_GRPMELD, KdfHelper.KdfTypeToDeviceType(KdfHelper.DeviceTypeToKdf(DeviceType.DEV_GRPMELD)));
             Assert.Equal(DeviceType.DEV_NULL, KdfHelper.KdfTypeToDeviceType((ushort)DeviceType.DEV_NULL));
             Assert.Equal(DeviceType.DEV_NULL, KdfHelper.KdfTypeToDeviceType((ushort)DeviceType.DEV_MAX));
