@@ -26,7 +26,10 @@ namespace EspaProgWin
         private ToolStripMenuItem menuDeviceTransfer;
         private ToolStripStatusLabel statusLabel;
 
-        partial void InitializeDeviceMenu()
+        /// <summary>
+        /// Füllt das Menü "Gerät" (menuDevice): USB-Module, Trennen, Info, Übertragen.
+        /// </summary>
+        private void InitializeDeviceMenu()
         {
             menuDeviceDisconnect = new ToolStripMenuItem(_Text("Trennen"), null, menuDeviceDisconnect_Click);
             menuDeviceInfo = new ToolStripMenuItem(_Text("Info..."), null, menuDeviceInfo_Click);

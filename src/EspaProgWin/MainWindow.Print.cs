@@ -7,7 +7,10 @@ namespace EspaProgWin
 {
     public partial class MainWindow
     {
-        partial void PrintConfiguration()
+        /// <summary>
+        /// Datei > Drucken...: Druckvorschau und Druck der Konfiguration.
+        /// </summary>
+        private void PrintConfiguration()
         {
             string caption = "EspaProg-Win " + _Text("Konfiguration");
             if (!string.IsNullOrEmpty(m_fileName))
@@ -20,9 +23,7 @@ namespace EspaProgWin
         /// </summary>
         private void ShowReportPreview(string _report)
         {
-            string report = _report;
-
-            using (ReportDocument document = new ReportDocument(report))
+            using (ReportDocument document = new ReportDocument(_report))
             using (PrintPreviewDialog dialog = new PrintPreviewDialog())
             {
                 dialog.Document = document;
@@ -35,7 +36,7 @@ namespace EspaProgWin
                     {
                         if (e.Button == toolBar.Buttons[0])
                         {
-                            using (ReportDocument printDocument = new ReportDocument(report))
+                            using (ReportDocument printDocument = new ReportDocument(_report))
                                 printDocument.Print();
                         }
                     };

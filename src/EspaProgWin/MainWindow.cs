@@ -78,20 +78,6 @@ namespace EspaProgWin
             updateTitle();
         }
 
-        #region Erweiterungen in weiteren Dateien der Klasse
-
-        /// <summary>
-        /// Füllt das Menü "Gerät" (menuDevice): USB-Module, Trennen, Info, Übertragen.
-        /// </summary>
-        partial void InitializeDeviceMenu();
-
-        /// <summary>
-        /// Datei > Drucken...: Druckvorschau und Druck der Konfiguration.
-        /// </summary>
-        partial void PrintConfiguration();
-
-        #endregion
-
         private void ModificationTracker_ModifiedChanged(object sender, EventArgs e)
         {
             updateTitle();

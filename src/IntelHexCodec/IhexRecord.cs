@@ -2,7 +2,6 @@ using System;
 
 namespace IntelHexCodec
 {
-
     
     /// <summary>
     /// Represents an Intel HEX 16-bit format record.

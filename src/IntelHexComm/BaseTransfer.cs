@@ -8,8 +8,8 @@ using IntelHexComm.Structures;
 namespace IntelHexComm
 {
     /// <summary>
-    /// Basis einer Übertragung zum Gerät: DoWork läuft in einem BackgroundWorker, Fortschritt, Fehler und
-    /// Erfolg werden im Thread des Event-Ziels gemeldet.
+    /// Base of a transfer to the device: DoWork runs in a BackgroundWorker, progress, failure and
+    /// success are reported in the thread of the event target.
     /// </summary>
     public abstract class BaseTransfer : ITransfer
     {
@@ -22,11 +22,11 @@ namespace IntelHexComm
         public event EventHandler<TransferSuccessEventArgs> TransferSuccess;
 
         /// <summary>
-        /// Konstruktor
+        /// Constructor
         /// </summary>
-        /// <param name="_codec">Codec der Befehlsschicht</param>
-        /// <param name="_eventTarget">Ziel, in dessen Thread die Events laufen (null: im Worker-Thread)</param>
-        /// <param name="_stream">Stream zum Gerät, er wird nicht geschlossen</param>
+        /// <param name="_codec">Codec of the command layer</param>
+        /// <param name="_eventTarget">Target in whose thread the events run (null: in the worker thread)</param>
+        /// <param name="_stream">Stream to the device, it is not closed</param>
         protected BaseTransfer(IhexCodec _codec, ISynchronizeInvoke _eventTarget, Stream _stream)
         {
             m_eventTarget = _eventTarget;
@@ -38,7 +38,7 @@ namespace IntelHexComm
         }
 
         /// <summary>
-        /// Befehle an das Gerät
+        /// Commands to the device
         /// </summary>
         protected EspaProgWin.Transfer.TransferHelper TransferHelper
         {
@@ -46,7 +46,7 @@ namespace IntelHexComm
         }
 
         /// <summary>
-        /// Die eigentliche Übertragung, läuft im Worker-Thread
+        /// The transfer itself, runs in the worker thread
         /// </summary>
         protected abstract void DoWork(DoWorkEventArgs e);
 

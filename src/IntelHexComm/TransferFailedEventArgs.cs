@@ -3,12 +3,12 @@ using System;
 namespace IntelHexComm
 {
     /// <summary>
-    /// Abbruch einer Übertragung
+    /// Transfer failed
     /// </summary>
     public class TransferFailedEventArgs : EventArgs
     {
         /// <summary>
-        /// Fehlermeldung
+        /// Error message
         /// </summary>
         public string Text { get; private set; }
 

@@ -3,17 +3,17 @@ using System;
 namespace IntelHexComm
 {
     /// <summary>
-    /// Fortschritt einer Übertragung
+    /// Progress of a transfer
     /// </summary>
     public class TransferProgressEventArgs : EventArgs
     {
         /// <summary>
-        /// Fortschritt in Prozent
+        /// Progress in percent
         /// </summary>
         public int Percent { get; private set; }
 
         /// <summary>
-        /// Beschreibung des laufenden Schritts
+        /// Description of the current step
         /// </summary>
         public string Text { get; private set; }
 

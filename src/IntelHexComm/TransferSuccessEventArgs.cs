@@ -5,17 +5,17 @@ using IntelHexComm.Structures;
 namespace IntelHexComm
 {
     /// <summary>
-    /// Erfolgreich beendete Übertragung
+    /// Transfer finished successfully
     /// </summary>
     public class TransferSuccessEventArgs : EventArgs
     {
         /// <summary>
-        /// Anzahl geschriebener Bytes
+        /// Number of bytes written
         /// </summary>
         public int BytesWritten { get; private set; }
 
         /// <summary>
-        /// Pointerliste des Geräts, mit der geschrieben wurde
+        /// Pointer list of the device the data were written with
         /// </summary>
         public PointerList PointerList { get; private set; }
 

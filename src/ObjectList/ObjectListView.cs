@@ -27,12 +27,6 @@ namespace ObjectList
 		{
 			public IObjectListEntry<T> Entry { get; private set; }
 			public Color BorderColor { get; set; }
-
-			public ItemBorderColorNeededEventArgs(IObjectListEntry<T> _entry)
-			{
-				Entry = _entry;
-				BorderColor = Color.Empty;
-			}
 		}
 
 		public class BackColorNeededEventArgs : EventArgs
@@ -162,16 +156,13 @@ namespace ObjectList
 			get { return m_objects; }
 		}
 
-		/// <summary>Neue Einträge werden abgehakt (bei CheckBoxes).</summary>
 		public bool AutoCheckNewItems { get; set; }
 		public bool AutoHeight { get; set; }
 		public int AutoHeightParentLevels { get; set; }
-		/// <summary>Die letzte Spalte füllt die Breite des Controls.</summary>
 		public bool AutoSizeLastColumn { get; set; }
 		public bool ColumnWidthChangedByUser { get; set; }
 		public bool LayoutSyspended { get; set; }
 		public bool UseOwnerDrawing { get; set; }
-		/// <summary>Der StateImageIndex des Adapters wird übernommen.</summary>
 		public bool UseStateImage { get; set; }
 
 		#endregion
@@ -200,7 +191,6 @@ namespace ObjectList
 		{
 			Entry entry = new Entry(m_adapterPrototype, _object);
 			fillItem(entry);
-			entry.Item.Checked = AutoCheckNewItems;
 			return entry.Item;
 		}
 
@@ -214,8 +204,6 @@ namespace ObjectList
 				item.SubItems.Add(_entry.GetText(i));
 			}
 			item.ImageIndex = _entry.ImageIndex;
-			if (UseStateImage)
-				item.StateImageIndex = _entry.StateImageIndex;
 		}
 
 		private void fitColumns()
@@ -230,18 +218,9 @@ namespace ObjectList
 				}
 				Columns[i].Width = width + 12;
 			}
-			if (AutoSizeLastColumn && Columns.Count > 0)
-				Columns[Columns.Count - 1].Width = -2;
 		}
 
 		#region Zeichnen
-
-		protected override void OnResize(EventArgs e)
-		{
-			base.OnResize(e);
-			if (AutoSizeLastColumn && Columns.Count > 0)
-				Columns[Columns.Count - 1].Width = -2;
-		}
 
 		protected override void OnDrawColumnHeader(DrawListViewColumnHeaderEventArgs e)
 		{
@@ -265,10 +244,6 @@ namespace ObjectList
 				e.Graphics.FillRectangle(brush, e.Bounds);
 			}
 			TextFormatFlags flags = TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis | TextFormatFlags.NoPrefix;
-			if (Columns[e.ColumnIndex].TextAlign == HorizontalAlignment.Right)
-				flags |= TextFormatFlags.Right;
-			else if (Columns[e.ColumnIndex].TextAlign == HorizontalAlignment.Center)
-				flags |= TextFormatFlags.HorizontalCenter;
 			TextRenderer.DrawText(e.Graphics, e.SubItem.Text, Font, e.Bounds, e.Item.ForeColor, flags);
 			base.OnDrawSubItem(e);
 		}

@@ -23,7 +23,6 @@ namespace Reports
     {
       public List<Cell> Cells = new List<Cell>();
       public int Columns = 1;
-      public bool ShowBorder;
     }
 
     private const float m_padding = 2;
@@ -71,7 +70,6 @@ namespace Reports
 
     private void AddTable(XmlElement _table)
     {
-      bool showBorder = _table.GetAttribute("showBorder") == "true";
       List<Row> rows = new List<Row>();
       int columns = 1;
 
@@ -80,17 +78,12 @@ namespace Reports
         if (rowNode.Name != "r" && rowNode.Name != "h")
           continue;
 
-        Row row = new Row { ShowBorder = showBorder };
+        Row row = new Row();
         foreach (XmlNode cellNode in rowNode.ChildNodes)
         {
           if (cellNode.Name == "c" || cellNode.Name == "ch")
           {
-            row.Cells.Add(new Cell
-            {
-              Text = cellNode.InnerText.Trim(),
-              Font = cellNode.Name == "ch" ? m_boldFont : m_font,
-              Align = HAlign.left
-            });
+            row.Cells.Add(new Cell { Text = cellNode.InnerText.Trim(), Font = cellNode.Name == "ch" ? m_boldFont : m_font });
           }
         }
         columns = Math.Max(columns, row.Cells.Count);
@@ -158,16 +151,13 @@ namespace Reports
 
         for (int i = 0; i < row.Cells.Count; ++i)
         {
-          RectangleF rect = new RectangleF(_bounds.Left + i * cellWidth, y, cellWidth, height);
           using (StringFormat format = new StringFormat())
           {
-            format.Alignment = ToStringAlignment(row.Cells[i].Align);
+            format.Alignment = row.Cells[i].Align == HAlign.center ? StringAlignment.Center : StringAlignment.Near;
             format.FormatFlags = StringFormatFlags.NoClip;
-            RectangleF textRect = new RectangleF(rect.X + m_padding, rect.Y + m_padding, rect.Width - 2 * m_padding, rect.Height - 2 * m_padding);
+            RectangleF textRect = new RectangleF(_bounds.Left + i * cellWidth + m_padding, y + m_padding, cellWidth - 2 * m_padding, height - 2 * m_padding);
             _graphics.DrawString(row.Cells[i].Text, row.Cells[i].Font, Brushes.Black, textRect, format);
           }
-          if (row.ShowBorder)
-            _graphics.DrawRectangle(Pens.Black, rect.X, rect.Y, rect.Width, rect.Height);
         }
 
         y += height;
@@ -175,16 +165,6 @@ namespace Reports
       }
 
       return m_nextRow < m_rows.Count;
-    }
-
-    private static StringAlignment ToStringAlignment(HAlign _align)
-    {
-      switch (_align)
-      {
-        case HAlign.center: return StringAlignment.Center;
-        case HAlign.right: return StringAlignment.Far;
-        default: return StringAlignment.Near;
-      }
     }
 
     protected override void Dispose(bool disposing)

@@ -10,9 +10,9 @@ namespace Reports
   /// </summary>
   public class XmlStringBuilder
   {
-    private StringBuilder m_builder = new StringBuilder();
+    private readonly StringBuilder m_builder = new StringBuilder();
 
-    public XmlStringBuilder XmlAppendFormat(string _format, params object[] _args)
+    public void XmlAppendFormat(string _format, params object[] _args)
     {
       object[] escaped = new object[_args.Length];
       for (int i = 0; i < _args.Length; i++)
@@ -20,19 +20,16 @@ namespace Reports
         escaped[i] = _args[i] is IFormattable ? _args[i] : _args[i] == null ? "" : SecurityElement.Escape(_args[i].ToString());
       }
       m_builder.AppendFormat(_format, escaped);
-      return this;
     }
 
-    public XmlStringBuilder AppendFormat(string _format, params object[] _args)
+    public void AppendFormat(string _format, params object[] _args)
     {
       m_builder.AppendFormat(_format, _args);
-      return this;
     }
 
-    public XmlStringBuilder Append(string _text)
+    public void Append(string _text)
     {
       m_builder.Append(_text);
-      return this;
     }
 
     public override string ToString()

@@ -6,8 +6,8 @@
  * The module answers the Intel-HEX protocol of IntelHexCodec: ':' frames of hex digits with checksum, ended by CR;
  * "ACK CR" for a good frame, "NAK code CR" for a bad one (code 1: checksum/length, 2: not hex). A read (READ,
  * READPTRNEW, READVERSION) is answered by its data as records of up to 64 bytes, each sent after the host's ACK of
- * the one before, and then an EOF record. Memory: FLASH (1 MByte, erased = 0xFF) and RAM (64 KByte), chosen by
- * MEMSEL, BADR sets the upper address word of WRITE, CLEAR erases the 4 KByte flash page of an address.
+ * the one before, and then an EOF record. Memory: FLASH (1 MByte, erased = 0xFF), the only selector MEMSEL takes;
+ * BADR sets the upper address word of WRITE, CLEAR erases the 4 KByte flash page of an address.
  * The firmware's T_Version lies at FLASH 0x80028, the KDF at FLASH 0xC0000 (at most 128 KByte), its length at
  * FLASH 0xBF000 (4 bytes, erased by DELETE_KD_POINTER, set at the cold start (JUMP) to the extent written since).
  *
@@ -33,13 +33,11 @@ enum { FT_OK, FT_INVALID_HANDLE, FT_DEVICE_NOT_FOUND, FT_DEVICE_NOT_OPENED, FT_I
 #define HANDLE 1u
 
 #define FLASH_SIZE 0x100000u
-#define RAM_SIZE 0x10000u
 #define PAGE_SIZE 0x1000u
 #define VERSION_ADR 0x80028u
 #define PTR_ADR 0xBF000u
 #define KDF_ADR 0xC0000u
 #define KDF_MAX_KB 128u
-#define MEM_RAM 0x00
 #define MEM_FLASH 0x05
 #define RECORD_LEN 64
 
@@ -52,20 +50,17 @@ enum { FT_OK, FT_INVALID_HANDLE, FT_DEVICE_NOT_FOUND, FT_DEVICE_NOT_OPENED, FT_I
 static pthread_mutex_t m_lock = PTHREAD_MUTEX_INITIALIZER;
 static int m_initialized, m_open;
 static const char *m_serial, *m_description, *m_firmware;
-static uint8_t m_flash[FLASH_SIZE], m_ram[RAM_SIZE];
+static uint8_t m_flash[FLASH_SIZE];
 static FILE *m_memoryFile;
 
 /* module state */
-static uint8_t m_memsel = MEM_FLASH;
 static uint16_t m_badr;
 static uint32_t m_kdfEnd;
 static char m_frame[600];
-static int m_frameLen, m_inFrame, m_skipToCr;
+static int m_frameLen, m_inFrame;
 static uint8_t *m_readData;
 static uint32_t m_readLen, m_readPos;
-static int m_reading, m_eofSent;
-static uint8_t m_lastRecord[1 + 2 * (5 + RECORD_LEN) + 1];
-static int m_lastRecordLen;
+static int m_reading;
 
 /* bytes waiting for the host */
 static uint8_t m_out[0x10000];
@@ -151,6 +146,7 @@ static void send_record(uint16_t _adr, uint8_t _type, const uint8_t *_data, int 
 {
 	static const char hex[] = "0123456789ABCDEF";
 	uint8_t bytes[5 + RECORD_LEN], sum = 0;
+	uint8_t record[1 + 2 * (5 + RECORD_LEN) + 1];
 	int i, n = 0;
 	bytes[0] = (uint8_t)_len;
 	bytes[1] = (uint8_t)(_adr >> 8);
@@ -160,14 +156,13 @@ static void send_record(uint16_t _adr, uint8_t _type, const uint8_t *_data, int 
 	for (i = 0; i < 4 + _len; i++)
 		sum += bytes[i];
 	bytes[4 + _len] = (uint8_t)(0 - sum);
-	m_lastRecord[n++] = ':';
+	record[n++] = ':';
 	for (i = 0; i < 5 + _len; i++) {
-		m_lastRecord[n++] = hex[bytes[i] >> 4];
-		m_lastRecord[n++] = hex[bytes[i] & 0x0F];
+		record[n++] = hex[bytes[i] >> 4];
+		record[n++] = hex[bytes[i] & 0x0F];
 	}
-	m_lastRecord[n++] = CR;
-	m_lastRecordLen = n;
-	put_out(m_lastRecord, n);
+	record[n++] = CR;
+	put_out(record, n);
 }
 
 /* sends the next record of the running read, the EOF record after the last one */
@@ -177,10 +172,8 @@ static void send_next(void)
 		int len = m_readLen - m_readPos < RECORD_LEN ? (int)(m_readLen - m_readPos) : RECORD_LEN;
 		send_record((uint16_t)m_readPos, 0x00, m_readData + m_readPos, len);
 		m_readPos += len;
-	} else if (!m_eofSent) {
-		send_record(0, 0x01, NULL, 0);
-		m_eofSent = 1;
 	} else {
+		send_record(0, 0x01, NULL, 0);
 		m_reading = 0;
 	}
 }
@@ -192,7 +185,6 @@ static void start_read(const uint8_t *_data, uint32_t _len)
 	memcpy(m_readData, _data, _len);
 	m_readLen = _len;
 	m_readPos = 0;
-	m_eofSent = 0;
 	m_reading = 1;
 	send_ack();
 	send_next();
@@ -203,14 +195,9 @@ static uint32_t be32(const uint8_t *_p)
 	return (uint32_t)_p[0] << 24 | (uint32_t)_p[1] << 16 | (uint32_t)_p[2] << 8 | _p[3];
 }
 
-/* memory of the selector, NULL when the range lies outside */
-static uint8_t *memory(uint8_t _sel, uint32_t _adr, uint32_t _len)
+static int in_flash(uint32_t _adr, uint32_t _len)
 {
-	if (_sel == MEM_FLASH && _adr <= FLASH_SIZE && _len <= FLASH_SIZE - _adr)
-		return m_flash + _adr;
-	if (_sel == MEM_RAM && _adr <= RAM_SIZE && _len <= RAM_SIZE - _adr)
-		return m_ram + _adr;
-	return NULL;
+	return _adr <= FLASH_SIZE && _len <= FLASH_SIZE - _adr;
 }
 
 static void execute(uint16_t _adr, uint8_t _type, const uint8_t *_data, int _len)
@@ -218,36 +205,29 @@ static void execute(uint16_t _adr, uint8_t _type, const uint8_t *_data, int _len
 	switch (_type) {
 	case 0x00: { /* WRITE */
 		uint32_t adr = (uint32_t)m_badr << 16 | _adr;
-		uint8_t *mem = memory(m_memsel, adr, _len);
-		if (!mem) {
+		if (!in_flash(adr, _len)) {
 			send_nak(NAK_DATA_ERROR);
 			return;
 		}
-		if (m_memsel == MEM_FLASH) {
-			store_flash(adr, _data, _len);
-			if (adr >= KDF_ADR && adr + _len <= KDF_ADR + KDF_MAX_KB * 1024 && adr + _len - KDF_ADR > m_kdfEnd)
-				m_kdfEnd = adr + _len - KDF_ADR;
-		} else {
-			memcpy(mem, _data, _len);
-		}
+		store_flash(adr, _data, _len);
+		if (adr >= KDF_ADR && adr + _len <= KDF_ADR + KDF_MAX_KB * 1024 && adr + _len - KDF_ADR > m_kdfEnd)
+			m_kdfEnd = adr + _len - KDF_ADR;
 		send_ack();
 		return;
 	}
 	case 0x02: { /* READ: address and length, both big endian */
-		uint8_t *mem = _len == 8 ? memory(m_memsel, be32(_data), be32(_data + 4)) : NULL;
-		if (!mem) {
+		if (_len != 8 || !in_flash(be32(_data), be32(_data + 4))) {
 			send_nak(NAK_DATA_ERROR);
 			return;
 		}
-		start_read(mem, be32(_data + 4));
+		start_read(m_flash + be32(_data), be32(_data + 4));
 		return;
 	}
 	case 0x03: /* MEMSEL: selector in the low address byte */
-		if ((uint8_t)_adr != MEM_RAM && (uint8_t)_adr != MEM_FLASH) {
+		if ((uint8_t)_adr != MEM_FLASH) {
 			send_nak(NAK_DATA_ERROR);
 			return;
 		}
-		m_memsel = (uint8_t)_adr;
 		send_ack();
 		return;
 	case 0x07: /* BADR: upper address word, big endian */
@@ -272,10 +252,8 @@ static void execute(uint16_t _adr, uint8_t _type, const uint8_t *_data, int _len
 		send_ack();
 		if (kdf_length() == 0 && m_kdfEnd > 0)
 			store_flash(PTR_ADR, (const uint8_t *)&m_kdfEnd, 4);
-		m_memsel = MEM_FLASH;
 		m_badr = 0;
 		m_kdfEnd = 0;
-		memset(m_ram, 0, RAM_SIZE);
 		return;
 	case 0x33: { /* READPTRNEW: PointerList */
 #pragma pack(push, 1)
@@ -303,8 +281,6 @@ static void execute(uint16_t _adr, uint8_t _type, const uint8_t *_data, int _len
 		ptr.KDWriteAdr = KDF_ADR;
 		ptr.KDReadSel = MEM_FLASH;
 		ptr.KDReadAdr = KDF_ADR;
-		ptr.ZDReadSel = MEM_RAM;
-		ptr.ZDReadAdr = 0x0100;
 		ptr.KDMaxLenType = 1; /* KByte */
 		ptr.KDMaxLen = KDF_MAX_KB;
 		ptr.KDFLen = kdf_length();
@@ -321,8 +297,6 @@ static void execute(uint16_t _adr, uint8_t _type, const uint8_t *_data, int _len
 		m_kdfEnd = 0;
 		send_ack();
 		return;
-	case 0x01: /* EOF */
-	case 0x04: /* PASSWD */
 	case 0x05: /* EOC */
 	case 0x06: /* SOC */
 		send_ack();
@@ -361,7 +335,7 @@ static void frame_received(void)
 		bytes[i] = (uint8_t)(hexval(m_frame[1 + 2 * i]) << 4 | hexval(m_frame[2 + 2 * i]));
 		sum += bytes[i];
 	}
-	if (bytes[0] != n - 5 || (m_frame[0] == ':' && sum != 0)) {
+	if (bytes[0] != n - 5 || sum != 0) {
 		send_nak(NAK_DATA_ERROR);
 		return;
 	}
@@ -372,13 +346,7 @@ static void frame_received(void)
 /* the module's receiver: every byte the host writes */
 static void receive(uint8_t _b)
 {
-	if (m_skipToCr) {
-		if (_b == CR) {
-			m_skipToCr = 0;
-			if (m_reading)
-				put_out(m_lastRecord, m_lastRecordLen);
-		}
-	} else if (_b == ':' || _b == '%') {
+	if (_b == ':') {
 		m_inFrame = 1;
 		m_frame[0] = (char)_b;
 		m_frameLen = 1;
@@ -392,17 +360,14 @@ static void receive(uint8_t _b)
 			m_inFrame = 0;
 			send_nak(NAK_INVALID_ENCODING);
 		}
-	} else if (_b == ACK) {
-		if (m_reading)
-			send_next();
-	} else if (_b == NAK) {
-		m_skipToCr = 1;
+	} else if (_b == ACK && m_reading) {
+		send_next();
 	}
 }
 
 static void reset_module(void)
 {
-	m_inFrame = m_skipToCr = m_reading = 0;
+	m_inFrame = m_reading = 0;
 	m_outLen = 0;
 }
 

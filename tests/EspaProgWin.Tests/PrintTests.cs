@@ -79,8 +79,7 @@ namespace EspaProgWin.Tests
 
         static string PagerReport(string _caption, string _firstPager)
         {
-            var pagers = Enumerable.Range(0, 120).Select(i => new Pager("Pager " + i) { PagerPhoneNumber = "0171" + i }).ToList();
-            pagers[0].PagerName = _firstPager;
+            var pagers = Enumerable.Range(0, 120).Select(i => new Pager(i == 0 ? _firstPager : "Pager " + i) { PagerPhoneNumber = "0171" + i }).ToList();
             var report = new ReportHelper();
             report.StartReport(_caption);
             report.ReportElements("Empfänger", pagers, new PagerReportMaker(), true);

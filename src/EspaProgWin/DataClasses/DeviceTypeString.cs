@@ -1,7 +1,7 @@
 namespace EspaProgWin.DataClasses
 {
-	public class DeviceTypeString : EnumToString<DeviceType>
-	{
-		public DeviceTypeString(DeviceType _value) : base(_value) { }
-	}
+    public class DeviceTypeString : EnumToString<DeviceType>
+    {
+        public DeviceTypeString(DeviceType _value) : base(_value) { }
+    }
 }

@@ -2,11 +2,11 @@ using IntelHexComm.Structures;
 
 namespace EspaProgWin.DataClasses
 {
-	/// <summary>
-	/// Der allgemeine KDF-Datensatz ('S') mit den Eingangseinstellungen des Protokolls
-	/// </summary>
-	public class ExtendedConfigBits
-	{
-		public Kdf.TKDAllgemein TkdAllgemein;
-	}
+    /// <summary>
+    /// Der allgemeine KDF-Datensatz ('S') mit den Eingangseinstellungen des Protokolls
+    /// </summary>
+    public class ExtendedConfigBits
+    {
+        public Kdf.TKDAllgemein TkdAllgemein;
+    }
 }

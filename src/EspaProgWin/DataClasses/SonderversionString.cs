@@ -1,7 +1,7 @@
 namespace EspaProgWin.DataClasses
 {
-	public class SonderversionString : EnumToString<Sonderversion>
-	{
-		public SonderversionString(Sonderversion _value) : base(_value) { }
-	}
+    public class SonderversionString : EnumToString<Sonderversion>
+    {
+        public SonderversionString(Sonderversion _value) : base(_value) { }
+    }
 }

@@ -7,21 +7,21 @@ using Sylelia;
 namespace EspaProgWin.Transfer
 {
 	/// <summary>
-	/// Sendet die Befehle des IntelHex-Protokolls an das Gerät: Kommunikation starten/beenden,
-	/// Pointerliste und BIOS-Info lesen, Speicher lesen, Flash löschen und beschreiben, Kaltstart
+	/// Issues the IntelHex protocol commands to the device: start/finish communication,
+	/// read pointer list and BIOS info, read memory, clear and write flash, cold start
 	/// </summary>
 	public class TransferHelper
 	{
 		/// <summary>
-		/// Größe einer Flash-Seite, die ein CLEAR-Befehl löscht
+		/// Size of the flash page one CLEAR command erases
 		/// </summary>
 		private const int FLASH_PAGE_SIZE = 0x1000;
 		/// <summary>
-		/// Nutzdaten je WRITE-Record
+		/// Payload of one WRITE record
 		/// </summary>
 		private const int RECORD_SIZE = (int)Size.IHEX_DEFAULT_MTU;
 		/// <summary>
-		/// Höchstens so viele Bytes je READ-Befehl (die Records tragen 16-Bit-Adressen)
+		/// Maximum bytes per READ command (the records carry 16 bit addresses)
 		/// </summary>
 		private const uint READ_BLOCK_SIZE = 0x10000;
 
@@ -29,7 +29,7 @@ namespace EspaProgWin.Transfer
 		private IhexCommandFactory m_factory = new IhexCommandFactory();
 
 		/// <summary>
-		/// Befehlsschicht über dem Stream
+		/// Command layer on top of the stream
 		/// </summary>
 		public IhexCommandLayer IhexCommandLayer
 		{
@@ -37,16 +37,16 @@ namespace EspaProgWin.Transfer
 		}
 
 		/// <summary>
-		/// Konstruktor
+		/// Constructor
 		/// </summary>
-		/// <param name="_stream">Stream zum Gerät, er bleibt im Besitz des Aufrufers</param>
+		/// <param name="_stream">Stream to the device, it stays owned by the caller</param>
 		public TransferHelper(Stream _stream)
 		{
 			m_commandLayer = new IhexCommandLayer(new IhexCodec(new Encoder(), new Decoder()), _stream);
 		}
 
 		/// <summary>
-		/// Gibt die Befehlsschicht frei, der Stream bleibt offen
+		/// Releases the command layer, the stream stays open
 		/// </summary>
 		public void Close()
 		{
@@ -55,7 +55,7 @@ namespace EspaProgWin.Transfer
 		}
 
 		/// <summary>
-		/// Beginn der Kommunikation (SOC)
+		/// Start of communication (SOC)
 		/// </summary>
 		public bool StartupCommunication()
 		{
@@ -63,7 +63,7 @@ namespace EspaProgWin.Transfer
 		}
 
 		/// <summary>
-		/// Ende der Kommunikation (EOC)
+		/// End of communication (EOC)
 		/// </summary>
 		public void FinishCommunication()
 		{
@@ -71,7 +71,7 @@ namespace EspaProgWin.Transfer
 		}
 
 		/// <summary>
-		/// Liest die Pointerliste (Adresse, Maximalgröße und Länge der Kundendaten)
+		/// Reads the pointer list (address, maximum size and length of the KDF)
 		/// </summary>
 		public bool ReadPtrList(out PointerList _ptrList)
 		{
@@ -79,7 +79,7 @@ namespace EspaProgWin.Transfer
 		}
 
 		/// <summary>
-		/// Liest Bootloader-Version und Hardware-Kennung
+		/// Reads bootloader version and hardware id
 		/// </summary>
 		public bool ReadBiosInfo(out BiosInfo _biosInfo)
 		{
@@ -87,15 +87,15 @@ namespace EspaProgWin.Transfer
 		}
 
 		/// <summary>
-		/// Liest einen Speicherbereich des Geräts
+		/// Reads a memory range of the device
 		/// </summary>
-		/// <param name="_address">Startadresse</param>
-		/// <param name="_length">Anzahl Bytes</param>
-		/// <param name="_memSel">Speicher (MemSelector)</param>
-		/// <param name="_buffer">gelesene Daten</param>
-		/// <param name="_bytesTransmitted">Anzahl gelesener Bytes</param>
-		/// <param name="_caption">Überschrift einer Fortschrittsanzeige</param>
-		/// <param name="_text">Text einer Fortschrittsanzeige</param>
+		/// <param name="_address">Start address</param>
+		/// <param name="_length">Number of bytes</param>
+		/// <param name="_memSel">Memory (MemSelector)</param>
+		/// <param name="_buffer">Data read</param>
+		/// <param name="_bytesTransmitted">Number of bytes read</param>
+		/// <param name="_caption">Caption of a progress display (unused)</param>
+		/// <param name="_text">Text of a progress display (unused)</param>
 		public bool ReceiveData(uint _address, uint _length, int _memSel, out byte[] _buffer, out int _bytesTransmitted, string _caption, string _text)
 		{
 			_buffer = new byte[_length];
@@ -117,7 +117,7 @@ namespace EspaProgWin.Transfer
 		}
 
 		/// <summary>
-		/// Löscht den Zeiger auf die Kundendaten
+		/// Deletes the pointer to the KDF
 		/// </summary>
 		public bool SendDeleteKdfPointerCommand()
 		{
@@ -125,7 +125,7 @@ namespace EspaProgWin.Transfer
 		}
 
 		/// <summary>
-		/// Löscht alle Flash-Seiten des Bereichs
+		/// Clears all flash pages of the range
 		/// </summary>
 		public bool ClearFlashPages(uint _address, int _length)
 		{
@@ -138,12 +138,12 @@ namespace EspaProgWin.Transfer
 		}
 
 		/// <summary>
-		/// Schreibt die Daten ab der Adresse in den gewählten Speicher
+		/// Writes the data from the address on into the selected memory
 		/// </summary>
-		/// <param name="_address">Zieladresse</param>
-		/// <param name="_selector">Speicher (MemSelector)</param>
-		/// <param name="_data">Daten</param>
-		/// <param name="_bytesWritten">Anzahl geschriebener Bytes</param>
+		/// <param name="_address">Target address</param>
+		/// <param name="_selector">Memory (MemSelector)</param>
+		/// <param name="_data">Data</param>
+		/// <param name="_bytesWritten">Number of bytes written</param>
 		public bool SendData(uint _address, byte _selector, byte[] _data, out int _bytesWritten)
 		{
 			_bytesWritten = 0;
@@ -172,7 +172,7 @@ namespace EspaProgWin.Transfer
 		}
 
 		/// <summary>
-		/// Kaltstart des Geräts (JUMP)
+		/// Cold start of the device (JUMP)
 		/// </summary>
 		public bool SendKaltstartCommand()
 		{
@@ -180,7 +180,7 @@ namespace EspaProgWin.Transfer
 		}
 
 		/// <summary>
-		/// Sendet einen Lesebefehl und legt die Antwort in die Struktur
+		/// Sends a read command and puts the response into the struct
 		/// </summary>
 		private bool readStruct<T>(ICommand _command, out T _result) where T : struct
 		{

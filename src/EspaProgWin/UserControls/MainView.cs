@@ -228,8 +228,8 @@ namespace EspaProgWin.UserControls
         /// </summary>
         public void RefreshViews()
         {
-            fillListView(listRules, m_rules, r => RuleDisplayHelper.RuleToListViewItem(r));
-            fillListView(listExclusions, m_exclusions, r => RuleDisplayHelper.RuleToListViewItem(r));
+            fillListView(listRules, m_rules, RuleDisplayHelper.RuleToListViewItem);
+            fillListView(listExclusions, m_exclusions, RuleDisplayHelper.RuleToListViewItem);
             fillListView(listPagers, m_pagers, DataDisplayHelper.PagerToListViewItem);
             fillListView(listPagerGroups, m_pagerGroups, DataDisplayHelper.PagerGroupToListViewItem);
             elementTextCtrl.SetElements(m_elementTexts);
