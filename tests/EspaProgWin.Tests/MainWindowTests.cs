@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using EspaProgWin.DataClasses;
 using EspaProgWin.Protocol;
@@ -17,14 +18,14 @@ namespace EspaProgWin.Tests
 {
     public class MainWindowTests
     {
-        // a KDF of the protocol with the named rules and one element text
-        private static string WriteKdf(string _protocol, params string[] _ruleNames)
+        // a KDF of the protocol with the named element texts and rules
+        private static string WriteKdf(string _protocol, string[] _texts, params string[] _ruleNames)
         {
             IProtocolSpecificDataProvider provider = new DefaultProtocolDataSelector { ProtocolString = _protocol }.GetProtocolDataProvider();
             EspaConfig espa = new EspaConfig();
             espa.ExtendedConfigBits.TkdAllgemein = Utils.buffer_to_struct<Kdf.TKDAllgemein>(provider.GetTkdAllgemein());
             List<Rule> rules = _ruleNames.Select(n => new Rule(n) { EventEnumCode = EventCodes.Alarme }).ToList();
-            List<ElementText> texts = new List<ElementText> { new ElementText(EventCodes.Alle_Ereignisse, DeviceType.DEV_GRPMELD, 1, 12, 3, "Flur EG") };
+            List<ElementText> texts = _texts.Select((t, i) => new ElementText(EventCodes.Alle_Ereignisse, DeviceType.DEV_GRPMELD, 1, (uint)(12 + i), 3, t)).ToList();
             DefaultOutputSettingsSelector output = new DefaultOutputSettingsSelector();
             byte[] kdf;
             new KdfWriter(rules, new List<RuleExclusion>(), new List<PagerGroup>(), new List<Pager>(), new List<SysText>(), texts, espa,
@@ -43,6 +44,14 @@ namespace EspaProgWin.Tests
         private static string[] Rows(Form _window, string _listName)
         {
             return ((ListView)_window.Controls.Find(_listName, true)[0]).Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
+        }
+
+        private static KdfReader ReadKdf(string _fileName, List<Rule> _rules, List<ElementText> _elementTexts)
+        {
+            KdfReader reader = new KdfReader(_rules, new List<RuleExclusion>(), new List<PagerGroup>(), new List<Pager>(), new List<SysText>(), _elementTexts,
+                new EspaConfig(), new BMZ_ESPA_PortConfig(), new BMZ_ESPA_PortConfig(), new IntegralDataProvider(), new List<BmzZuordnung>(), HardwareType.HW_UNKNOWN);
+            Assert.True(reader.ReadKdf(File.ReadAllBytes(_fileName)));
+            return reader;
         }
 
         private static ToolStripMenuItem Menu(Form _window, string _text)
@@ -72,7 +81,7 @@ namespace EspaProgWin.Tests
         [Fact]
         public void OpenFillsViewsAndRefusedFileChangesNothing()
         {
-            string kdf = WriteKdf("INTEGRAL", "Feuer", "Stoerung");
+            string kdf = WriteKdf("INTEGRAL", new[] { "Flur EG" }, "Feuer", "Stoerung");
             string damaged = Path.GetTempFileName();
             File.WriteAllBytes(damaged, File.ReadAllBytes(kdf).Take(300).ToArray());
             using (MainWindow window = new MainWindow())
@@ -97,7 +106,7 @@ namespace EspaProgWin.Tests
         [Fact]
         public void SaveWritesWhatKdfReaderReadsBack()
         {
-            string kdf = WriteKdf("INTEGRAL", "Feuer", "Stoerung");
+            string kdf = WriteKdf("INTEGRAL", new[] { "Flur EG" }, "Feuer", "Stoerung");
             string saved = Path.GetTempFileName();
             using (MainWindow window = new MainWindow())
             {
@@ -109,11 +118,32 @@ namespace EspaProgWin.Tests
             }
 
             List<Rule> rules = new List<Rule>();
-            KdfReader reader = new KdfReader(rules, new List<RuleExclusion>(), new List<PagerGroup>(), new List<Pager>(), new List<SysText>(), new List<ElementText>(),
-                new EspaConfig(), new BMZ_ESPA_PortConfig(), new BMZ_ESPA_PortConfig(), new IntegralDataProvider(), new List<BmzZuordnung>(), HardwareType.HW_UNKNOWN);
-            Assert.True(reader.ReadKdf(File.ReadAllBytes(saved)));
+            Assert.Equal(38, ReadKdf(saved, rules, new List<ElementText>()).ProtocolNo);
             Assert.Equal(new[] { "Feuer", "Stoerung" }, rules.Select(r => r.Name));
-            Assert.Equal(38, reader.ProtocolNo);
+        }
+
+        [Fact]
+        public void DeleteInElementTextsViewReachesSavedKdf()
+        {
+            string kdf = WriteKdf("INTEGRAL", new[] { "Halle 1 Nord", "Halle 1 Sued" });
+            string saved = Path.GetTempFileName();
+            using (MainWindow window = new MainWindow())
+            {
+                window.Show();
+                MainView view = View(window);
+                Assert.True(view.OpenKdf(kdf));
+                ((TabControl)window.Controls.Find("tabViews", true)[0]).SelectedTab = (TabPage)window.Controls.Find("tabElementTexts", true)[0];
+                ListView texts = ((ElementTextObjectListCtrl)window.Controls.Find("elementTextCtrl", true)[0]).ObjectListCtrl;
+                texts.Items[0].Selected = true;
+                typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(texts, new object[] { new KeyEventArgs(Keys.Delete) });
+
+                Assert.EndsWith("*", window.Text);
+                view.SaveKdf(saved);
+            }
+
+            List<ElementText> elementTexts = new List<ElementText>();
+            ReadKdf(saved, new List<Rule>(), elementTexts);
+            Assert.Equal(new[] { "Halle 1 Sued" }, elementTexts.Select(t => t.Text));
         }
 
         [Fact]

@@ -150,6 +150,7 @@ namespace EspaProgWin.UserControls
             // 
             this.elementTextCtrl.Dock = System.Windows.Forms.DockStyle.Fill;
             this.elementTextCtrl.Name = "elementTextCtrl";
+            this.elementTextCtrl.ObjectListCtrl.KeyDown += new System.Windows.Forms.KeyEventHandler(this.elementTextCtrl_KeyDown);
             // 
             // tabSettings
             // 

@@ -301,6 +301,23 @@ namespace EspaProgWin.UserControls
             showDetails(listPagerGroups, o => DataDisplayHelper.PagerGroupToDetailsCsv((PagerGroup)o));
         }
 
+        /// <summary>
+        /// Läuft nach der Taste des Elementtext-Steuerelements: hat Entf Zeilen entfernt, sind die übrigen die Elementtexte.
+        /// </summary>
+        private void elementTextCtrl_KeyDown(object sender, KeyEventArgs e)
+        {
+            ObjectList.ObjectListView<ElementText> list = elementTextCtrl.ObjectListCtrl;
+            if (list.Items.Count == m_elementTexts.Count)
+                return;
+
+            m_elementTexts = new List<ElementText>();
+            foreach (ListViewItem item in list.Items)
+            {
+                m_elementTexts.Add(list.GetObject(item));
+            }
+            ModificationTracker.SetModified();
+        }
+
         private void tabViews_SelectedIndexChanged(object sender, EventArgs e)
         {
             detailsList.Objects.Clear();
