@@ -152,6 +152,25 @@ namespace EspaProgWin.Tests
         }
 
         [Fact]
+        public void ExclusionsWithoutRuleInListAreLeftOut()
+        {
+            IProtocolSpecificDataProvider provider = Esser();
+            Configuration written = BuildConfiguration(provider);
+            Rule deleted = new Rule("Geloescht");
+            foreach (string name in new[] { "Lager", "Dach" })
+            {
+                RuleExclusion orphan = new RuleExclusion(name, deleted) { TextTrigger1SearchString = "OG" };
+                orphan.TargetPagerList.Add(written.Pagers[0]);
+                written.Exclusions.Add(orphan);
+            }
+            byte[] kdf = Write(written, provider);
+
+            Configuration read = new Configuration();
+            Assert.True(Read(kdf, read, provider));
+            Assert.Equal(new[] { "Keller" }, read.Exclusions.Select(e => e.Name));
+        }
+
+        [Fact]
         public void ReadKdfRefusesDamagedFiles()
         {
             IProtocolSpecificDataProvider provider = Esser();

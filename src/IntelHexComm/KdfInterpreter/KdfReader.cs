@@ -77,7 +77,7 @@ namespace IntelHexComm.KdfInterpreter
 			m_seconetList = _seconetList;
 			m_deviceType = _deviceType;
 
-			m_allObjectLists = new IList[] { m_rulesList, m_exclusionList, m_pagerList, m_pagerGroupList };
+			m_allObjectLists = new IList[] { m_rulesList, m_exclusionList, m_pagerList, m_pagerGroupList, m_elementTextList, m_seconetList, m_espaConfig.CharacterConversions };
 		}
 
 		public bool ReadKdf(byte[] _kdf)
@@ -380,7 +380,7 @@ namespace IntelHexComm.KdfInterpreter
 			{
 				int strOffset = dataOffset + setting.Offset;
 				//check length of settings
-				if (strOffset + setting.Length < _kdf.Length)
+				if (strOffset + setting.Length <= _kdf.Length)
 					setting.Value = Encoding.Default.GetString(_kdf, strOffset, setting.Length);
 			}
 
@@ -944,17 +944,17 @@ namespace IntelHexComm.KdfInterpreter
 				{
 					if (num == 1)
 					{
-						if (trigger.Option == 0)
-							trigger.Option = (byte)TriggerOption.TO_APPEARANCE;
 						rule.TextTrigger1SearchString = trigger.TriggerText;
 						rule.TextTrigger1Option = trigger.Option;
+						if (trigger.Option == 0)
+							rule.TextTrigger1Option = (byte)TriggerOption.TO_APPEARANCE;
 					}
 					else
 					{
-						if (trigger.Option == 0)
-							trigger.Option = (byte)TriggerOption.TO_DISAPPEARANCE;
 						rule.TextTrigger2SearchString = trigger.TriggerText;
 						rule.TextTrigger2Option = trigger.Option;
+						if (trigger.Option == 0)
+							rule.TextTrigger2Option = (byte)TriggerOption.TO_DISAPPEARANCE;
 						break;
 					}
 					num++;

@@ -590,6 +590,8 @@ namespace IntelHexComm.KdfInterpreter
             foreach (RuleExclusion e in m_exclusionList)
             {
                 int exclusionIndex = findElementInKdf(e, exclusionToNum);
+                if (exclusionIndex < 0)
+                    continue;
                 foreach (Pager p in e.TargetPagerList)
                 {
                     int pagerIndex = findElementInKdf(p, pagerToNum);
@@ -694,6 +696,8 @@ namespace IntelHexComm.KdfInterpreter
             foreach (RuleExclusion e in m_exclusionList)
             {
                 int exclusionIdx = findElementInKdf(e, exclusionToNum);
+                if (exclusionIdx < 0)
+                    continue;
                 exToSettings.Add((ushort)exclusionIdx, e.OutputSettings);
             }
 
@@ -936,6 +940,8 @@ namespace IntelHexComm.KdfInterpreter
             int relationNum = 1;
             foreach (T r in _rulesList)
             {
+                if (findElementInKdf(r, _numMap) < 0)
+                    continue;
                 if (r.TextTrigger1SearchString.Length > 0)
                 {
                     m_kdfTextTrigger.Add(textTriggerToKdf(r.TextTrigger1SearchString, r.TextTrigger1Option, 0, 40, _triggerNum));
