@@ -181,7 +181,8 @@ namespace IntelHexCodec
             m_inputBuffer[0] = new byte[147];
             m_inputBuffer[1] = new byte[147];
 
-            m_outputBuffer = new byte[142];
+            // SOF, record of up to 255 data bytes (header, data, checksum) as hex digits, EOF
+            m_outputBuffer = new byte[1 + 2 * (4 + 255 + 1) + 1];
 
             m_decoder = _decoder;
             if (m_decoder == null)
@@ -461,9 +462,12 @@ namespace IntelHexCodec
                     break;
 
                 case State.ACK_EOF:
-                    // We have completed an ACK frame
-                    callFrameAck(0);
-                    ret = true;
+                    // We have completed an ACK frame, if it is terminated
+                    if (_input == (byte)Code.EOF)
+                    {
+                        callFrameAck(0);
+                        ret = true;
+                    }
                     resetInputBuf();
                     break;
                 case State.NAK_EOF:
@@ -547,7 +551,7 @@ namespace IntelHexCodec
             return (byte)(0 - cs);
         }
 
-        protected virtual byte encodeImpl(int _job, byte[] _buffer, byte[] _data)
+        protected virtual int encodeImpl(int _job, byte[] _buffer, byte[] _data)
         {
             byte cs = 0;
 
@@ -572,7 +576,7 @@ namespace IntelHexCodec
 
             _buffer[u++] = (byte)Code.EOF;
 
-            return (byte)u;
+            return u;
         }
 
 

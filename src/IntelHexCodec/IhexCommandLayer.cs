@@ -218,6 +218,7 @@ namespace IntelHexCodec
             _bytesReceived = 0;
             m_ihexState.clear();
             m_userCancel = false;
+            m_cancelEvent.Reset();
 
             m_codec.Encode(0, _command.ToBuffer());
             
@@ -280,6 +281,7 @@ namespace IntelHexCodec
         {
             m_ihexState.clear();
             m_userCancel = false;
+            m_cancelEvent.Reset();
 
             m_codec.Encode(0, _command.ToBuffer());
             if (m_ihexState.frameEncoded == true)
@@ -297,6 +299,7 @@ namespace IntelHexCodec
         {
             m_ihexState.clear();
             m_userCancel = false;
+            m_cancelEvent.Reset();
 
             m_codec.Encode(0, _command.ToBuffer());
             if (m_ihexState.frameEncoded == true)
@@ -448,17 +451,18 @@ namespace IntelHexCodec
 
         private void asyncReadCallback(IAsyncResult _ar)
         {
-            m_commStream.EndRead(_ar);
+            ((Stream)_ar.AsyncState).EndRead(_ar);
         }
 
         private int read(byte[] _buffer, EventWaitHandle _cancelEvent, int _timeout)
         {
-            IAsyncResult asyncResult = m_commStream.BeginRead(_buffer, 0, _buffer.Length, null, null);
+            IAsyncResult asyncResult = m_commStream.BeginRead(_buffer, 0, _buffer.Length, null, m_commStream);
             if (waitForAsyncOperation(asyncResult, _cancelEvent, _timeout) == false)
             {
                 if (this.UserCancel)
                 {
-                    m_commStream.EndRead(asyncResult);
+                    // Do not wait for the pending read, end it when the stream returns
+                    ThreadPool.RegisterWaitForSingleObject(asyncResult.AsyncWaitHandle, delegate { asyncReadCallback(asyncResult); }, null, -1, true);
                     return -1;
                 }
             }

@@ -1,4 +1,7 @@
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
 using IntelHexCodec;
 using Xunit;
 
@@ -41,6 +44,15 @@ namespace EspaProgWin.Tests
             Assert.Equal(record.Type, back.Type);
             Assert.Equal(record.Data, back.Data);
             Assert.Equal(new byte[] { 0x06, 0x0D }, m_encoded[1]);
+
+            // longer than the module's records of 64 bytes
+            byte[] data = new byte[130];
+            for (int i = 0; i < data.Length; i++)
+                data[i] = (byte)i;
+            m_codec.Encode(0, new IhexRecord(0x0100, CommandCode.WRITE, data).ToBuffer());
+            Assert.Equal(1 + 2 * (4 + 130 + 1) + 1, m_encoded[2].Length);
+            Decode(m_encoded[2]);
+            Assert.Equal(data, ((IhexRecord)new IhexRecord().FromBuffer(m_decoded[1])).Data);
         }
 
         [Fact]
@@ -65,6 +77,43 @@ namespace EspaProgWin.Tests
             Assert.Equal(new byte[] { 0x15, (byte)NakCode.INVALID_ENCODING, 0x0D }, m_encoded[2]);
             Assert.Equal(2, m_errors);
             Assert.Empty(m_decoded);
+        }
+
+        // a module that does not answer: each read ends with the stream's read timeout
+        private class SilentStream : Stream
+        {
+            public override bool CanRead { get { return true; } }
+            public override bool CanSeek { get { return false; } }
+            public override bool CanWrite { get { return true; } }
+            public override long Length { get { return 0; } }
+            public override long Position { get { return 0; } set { } }
+            public override int ReadTimeout { get; set; }
+            public override void Flush() { }
+            public override long Seek(long offset, SeekOrigin origin) { return 0; }
+            public override void SetLength(long value) { }
+            public override void Write(byte[] buffer, int offset, int count) { }
+            public override int Read(byte[] buffer, int offset, int count)
+            {
+                Thread.Sleep(ReadTimeout);
+                return 0;
+            }
+        }
+
+        [Fact]
+        public void AbortEndsEachWaitForASilentModulePromptly()
+        {
+            IhexCommandLayer layer = new IhexCommandLayer(m_codec, new SilentStream()) { Timeout = 1000 };
+            for (int i = 0; i < 2; i++)
+            {
+                Thread abort = new Thread(() => { Thread.Sleep(100); layer.Abort(); });
+                Stopwatch watch = Stopwatch.StartNew();
+                abort.Start();
+                Assert.False(layer.SendCommandReceiveAck(new IhexCommandFactory().CreateSOCCommand()));
+                Assert.InRange(watch.ElapsedMilliseconds, 0, 600);
+                abort.Join();
+                // the abandoned read ends with the stream's timeout, only then the stream takes the next command
+                Thread.Sleep(1200);
+            }
         }
     }
 }
