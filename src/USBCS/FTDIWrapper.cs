@@ -144,7 +144,7 @@ namespace USBCS
         private static extern FT_STATUS FT_SetDataCharacteristics(FT_HANDLE ftHandle, byte uWordLength, byte uStopBits, byte uParity);
 
         [DllImport("FTD2XX.dll")]
-        private static extern FT_STATUS FT_SetFlowControl(FT_HANDLE ftHandle, char usFlowControl, byte uXon, byte uXoff);
+        private static extern FT_STATUS FT_SetFlowControl(FT_HANDLE ftHandle, ushort usFlowControl, byte uXon, byte uXoff);
 
         [DllImport("FTD2XX.dll")]
         private static extern FT_STATUS FT_SetDtr(FT_HANDLE ftHandle);
@@ -189,7 +189,7 @@ namespace USBCS
         private static extern FT_STATUS FT_ResetDevice(FT_HANDLE ftHandle);
 
         [DllImport("FTD2XX.dll")]
-        private static extern FT_STATUS FT_SetDivisor(FT_HANDLE ftHandle, char usDivisor);
+        private static extern FT_STATUS FT_SetDivisor(FT_HANDLE ftHandle, ushort usDivisor);
 
         [DllImport("FTD2XX.dll")]
         private static extern FT_STATUS FT_GetLatencyTimer(FT_HANDLE ftHandle, out byte pucTimer);
@@ -215,7 +215,7 @@ namespace USBCS
 
         private struct FT_HANDLE
         {
-            public UInt32 value;
+            public IntPtr value;
         }
 
         #endregion
@@ -271,9 +271,10 @@ namespace USBCS
                             _deviceList.Add(new UsbDeviceInfo(serial, description));
                         }
                     }
+                    return true;
                 }
 
-                return true;
+                return false;
             }
         }
 
@@ -282,7 +283,7 @@ namespace USBCS
             lock(m_sync)
             {
                 // Ensure that we have a valid handle
-                if(m_handle.value != 0)
+                if(m_handle.value != IntPtr.Zero)
                 {
                     try
                     {
@@ -348,10 +349,10 @@ namespace USBCS
         {
             lock (m_sync)
             {
-                if (m_handle.value != 0)
+                if (m_handle.value != IntPtr.Zero)
                 {
                     FT_STATUS status = FT_Close(m_handle);
-                    m_handle.value = 0;
+                    m_handle.value = IntPtr.Zero;
                     return errorToException(status);
                 }
                 else
@@ -397,7 +398,7 @@ namespace USBCS
             }
         }
 
-        public bool SetFlowControl(char _flowControl, byte _xon, byte _xoff)
+        public bool SetFlowControl(ushort _flowControl, byte _xon, byte _xoff)
         {
             lock (m_sync)
             {
@@ -532,7 +533,7 @@ namespace USBCS
             }
         }
 
-        public bool SetDivisor(char _divisor)
+        public bool SetDivisor(ushort _divisor)
         {
             lock (m_sync)
             {

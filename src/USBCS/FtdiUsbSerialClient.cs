@@ -75,6 +75,10 @@ namespace USBCS
                 {
                     ret_val = m_ftdi.OpenSerial(m_serial);
                 }
+                else if (m_description.Length > 0)
+                {
+                    ret_val = m_ftdi.OpenDescription(m_description);
+                }
 
                 if (ret_val)
                 {

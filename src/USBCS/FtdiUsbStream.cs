@@ -34,6 +34,7 @@ namespace USBCS
       m_ftdi = _openedFtdi;
 
       m_logToFile = _logToFile;
+      m_readTimeout = Timeout.Infinite;
       m_rxEvent = new EventWaitHandle(false, EventResetMode.AutoReset);
       if (!m_ftdi.SetEventNotification((uint)FTDIWrapper.FT_EVENT_RXCHAR, m_rxEvent.SafeWaitHandle))
       {

@@ -30,7 +30,6 @@ enum { FT_OK, FT_INVALID_HANDLE, FT_DEVICE_NOT_FOUND, FT_DEVICE_NOT_OPENED, FT_I
 #define FT_LIST_BY_INDEX 0x40000000u
 #define FT_OPEN_BY_SERIAL_NUMBER 1u
 #define FT_OPEN_BY_DESCRIPTION 2u
-#define HANDLE 1u
 
 #define FLASH_SIZE 0x100000u
 #define PAGE_SIZE 0x1000u
@@ -52,6 +51,9 @@ static int m_initialized, m_open;
 static const char *m_serial, *m_description, *m_firmware;
 static uint8_t m_flash[FLASH_SIZE];
 static FILE *m_memoryFile;
+/* the handle is a pointer, as FT_HANDLE in the driver */
+static char m_handle;
+#define HANDLE ((void *)&m_handle)
 
 /* module state */
 static uint16_t m_badr;
@@ -371,7 +373,7 @@ static void reset_module(void)
 	m_outLen = 0;
 }
 
-static int begin(uint32_t _handle)
+static int begin(void *_handle)
 {
 	pthread_mutex_lock(&m_lock);
 	init_module();
@@ -405,7 +407,7 @@ int FT_ListDevices(void *pvArg1, void *pvArg2, uint32_t dwFlags)
 	return end(FT_DEVICE_NOT_FOUND);
 }
 
-static int open_module(uint32_t *ftHandle)
+static int open_module(void **ftHandle)
 {
 	if (m_open)
 		return end(FT_DEVICE_NOT_OPENED);
@@ -415,7 +417,7 @@ static int open_module(uint32_t *ftHandle)
 	return end(FT_OK);
 }
 
-int FT_Open(uint32_t uiPort, uint32_t *ftHandle)
+int FT_Open(uint32_t uiPort, void **ftHandle)
 {
 	pthread_mutex_lock(&m_lock);
 	init_module();
@@ -424,7 +426,7 @@ int FT_Open(uint32_t uiPort, uint32_t *ftHandle)
 	return open_module(ftHandle);
 }
 
-int FT_OpenEx(void *pvArg1, uint32_t dwFlags, uint32_t *ftHandle)
+int FT_OpenEx(void *pvArg1, uint32_t dwFlags, void **ftHandle)
 {
 	pthread_mutex_lock(&m_lock);
 	init_module();
@@ -434,7 +436,7 @@ int FT_OpenEx(void *pvArg1, uint32_t dwFlags, uint32_t *ftHandle)
 	return open_module(ftHandle);
 }
 
-int FT_Close(uint32_t ftHandle)
+int FT_Close(void *ftHandle)
 {
 	if (!begin(ftHandle))
 		return FT_INVALID_HANDLE;
@@ -443,7 +445,7 @@ int FT_Close(uint32_t ftHandle)
 	return end(FT_OK);
 }
 
-int FT_Write(uint32_t ftHandle, const uint8_t *lpBuffer, uint32_t dwBytesToWrite, uint32_t *lpdwBytesWritten)
+int FT_Write(void *ftHandle, const uint8_t *lpBuffer, uint32_t dwBytesToWrite, uint32_t *lpdwBytesWritten)
 {
 	uint32_t i;
 	if (!begin(ftHandle))
@@ -454,7 +456,7 @@ int FT_Write(uint32_t ftHandle, const uint8_t *lpBuffer, uint32_t dwBytesToWrite
 	return end(FT_OK);
 }
 
-int FT_Read(uint32_t ftHandle, uint8_t *lpBuffer, uint32_t dwBytesToRead, uint32_t *lpdwBytesReturned)
+int FT_Read(void *ftHandle, uint8_t *lpBuffer, uint32_t dwBytesToRead, uint32_t *lpdwBytesReturned)
 {
 	uint32_t n;
 	if (!begin(ftHandle))
@@ -467,7 +469,7 @@ int FT_Read(uint32_t ftHandle, uint8_t *lpBuffer, uint32_t dwBytesToRead, uint32
 	return end(FT_OK);
 }
 
-int FT_GetQueueStatus(uint32_t ftHandle, uint32_t *lpdwAmountInRxQueue)
+int FT_GetQueueStatus(void *ftHandle, uint32_t *lpdwAmountInRxQueue)
 {
 	if (!begin(ftHandle))
 		return FT_INVALID_HANDLE;
@@ -475,7 +477,7 @@ int FT_GetQueueStatus(uint32_t ftHandle, uint32_t *lpdwAmountInRxQueue)
 	return end(FT_OK);
 }
 
-int FT_GetStatus(uint32_t ftHandle, uint32_t *lpdwAmountInRxQueue, uint32_t *lpdwAmountInTxQueue, uint32_t *lpdwEventStatus)
+int FT_GetStatus(void *ftHandle, uint32_t *lpdwAmountInRxQueue, uint32_t *lpdwAmountInTxQueue, uint32_t *lpdwEventStatus)
 {
 	if (!begin(ftHandle))
 		return FT_INVALID_HANDLE;
@@ -485,7 +487,7 @@ int FT_GetStatus(uint32_t ftHandle, uint32_t *lpdwAmountInRxQueue, uint32_t *lpd
 	return end(FT_OK);
 }
 
-int FT_Purge(uint32_t ftHandle, uint32_t dwMask)
+int FT_Purge(void *ftHandle, uint32_t dwMask)
 {
 	if (!begin(ftHandle))
 		return FT_INVALID_HANDLE;
@@ -494,7 +496,7 @@ int FT_Purge(uint32_t ftHandle, uint32_t dwMask)
 	return end(FT_OK);
 }
 
-int FT_GetModemStatus(uint32_t ftHandle, uint32_t *lpdwModemStatus)
+int FT_GetModemStatus(void *ftHandle, uint32_t *lpdwModemStatus)
 {
 	if (!begin(ftHandle))
 		return FT_INVALID_HANDLE;
@@ -502,7 +504,7 @@ int FT_GetModemStatus(uint32_t ftHandle, uint32_t *lpdwModemStatus)
 	return end(FT_OK);
 }
 
-int FT_GetLatencyTimer(uint32_t ftHandle, uint8_t *pucTimer)
+int FT_GetLatencyTimer(void *ftHandle, uint8_t *pucTimer)
 {
 	if (!begin(ftHandle))
 		return FT_INVALID_HANDLE;
@@ -510,7 +512,7 @@ int FT_GetLatencyTimer(uint32_t ftHandle, uint8_t *pucTimer)
 	return end(FT_OK);
 }
 
-int FT_GetBitMode(uint32_t ftHandle, uint8_t *pucMode)
+int FT_GetBitMode(void *ftHandle, uint8_t *pucMode)
 {
 	if (!begin(ftHandle))
 		return FT_INVALID_HANDLE;
@@ -520,10 +522,10 @@ int FT_GetBitMode(uint32_t ftHandle, uint8_t *pucMode)
 
 /* the remaining functions accept their arguments; the event handle of FT_SetEventNotification is not signalled,
    FtdiUsbStream finds the answers through FT_GetQueueStatus */
-#define ACCEPT(_name, ...) int _name(uint32_t ftHandle, ##__VA_ARGS__) { if (!begin(ftHandle)) return FT_INVALID_HANDLE; return end(FT_OK); }
+#define ACCEPT(_name, ...) int _name(void *ftHandle, ##__VA_ARGS__) { if (!begin(ftHandle)) return FT_INVALID_HANDLE; return end(FT_OK); }
 ACCEPT(FT_SetBaudRate, uint32_t dwBaudRate)
 ACCEPT(FT_SetDataCharacteristics, uint8_t uWordLength, uint8_t uStopBits, uint8_t uParity)
-ACCEPT(FT_SetFlowControl, uint8_t usFlowControl, uint8_t uXon, uint8_t uXoff)
+ACCEPT(FT_SetFlowControl, uint16_t usFlowControl, uint8_t uXon, uint8_t uXoff)
 ACCEPT(FT_SetDtr)
 ACCEPT(FT_ClrDtr)
 ACCEPT(FT_SetRts)
@@ -534,7 +536,7 @@ ACCEPT(FT_SetBreakOn)
 ACCEPT(FT_SetBreakOff)
 ACCEPT(FT_SetEventNotification, uint32_t dwEventMask, void *pvArg)
 ACCEPT(FT_ResetDevice)
-ACCEPT(FT_SetDivisor, uint8_t usDivisor)
+ACCEPT(FT_SetDivisor, uint16_t usDivisor)
 ACCEPT(FT_SetLatencyTimer, uint8_t ucTimer)
 ACCEPT(FT_SetBitMode, uint8_t ucMask, uint8_t ucEnable)
 ACCEPT(FT_SetUSBParameters, uint32_t dwInTransferSize, uint32_t dwOutTransferSize)

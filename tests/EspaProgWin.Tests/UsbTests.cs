@@ -99,6 +99,42 @@ namespace EspaProgWin.Tests
             }
         }
 
+        [Fact]
+        public void ClientOpensModuleByDescriptionAlone()
+        {
+            using (FtdiUsbSerialClient client = new FtdiUsbSerialClient(Description))
+                Assert.True(client.Open(57600, 8, 0, 0));
+        }
+
+        [Fact]
+        public void ClosingConnectionReleasesConnectedModule()
+        {
+            Connect().Close();
+            Assert.True(WaitFor(() =>
+            {
+                using (FtdiUsbSerialClient client = new FtdiUsbSerialClient(Description, Serial))
+                    return client.Open(57600, 8, 0, 0);
+            }, 10));
+        }
+
+        // the range 0x20800..0x217FF touches the flash pages 0x20000 and 0x21000
+        [Fact]
+        public void ClearFlashPagesClearsEveryTouchedPage()
+        {
+            using (FtdiUsbSerialClient client = new FtdiUsbSerialClient(Description, Serial))
+            {
+                Assert.True(client.Open(57600, 8, 0, 0));
+                TransferHelper helper = new TransferHelper(client.GetStream());
+                byte[] data;
+                int count;
+                Assert.True(helper.StartupCommunication());
+                Assert.True(helper.SendData(0x21000, (byte)MemSelector.FLASH, new byte[] { 1, 2, 3, 4 }, out count));
+                Assert.True(helper.ClearFlashPages(0x20800, 0x1000));
+                Assert.True(helper.ReceiveData(0x21000, 4, (int)MemSelector.FLASH, out data, out count, "", ""));
+                Assert.Equal(new byte[] { 0xFF, 0xFF, 0xFF, 0xFF }, data);
+            }
+        }
+
         // forwards to the module's stream, spoiling one hex digit of the first frame written
         private class SpoilingStream : Stream
         {

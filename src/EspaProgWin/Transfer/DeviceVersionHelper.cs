@@ -95,6 +95,8 @@ namespace EspaProgWin.Transfer
 				info.BootloaderVersion = string.Format("V{0}.{1:00}.{2:00}.{3:00}", data.biosVersion[0], data.biosVersion[1], data.biosVersion[2], data.biosVersion[3]);
 				if (Enum.IsDefined(typeof(DeviceVersionInfo.HardwareType), data.hardwareKennung[1]))
 					info.DeviceType = (DeviceVersionInfo.HardwareType)data.hardwareKennung[1];
+				else
+					info.DeviceType = DeviceVersionInfo.HardwareType.HW_UNKNOWN;
 
 				switch (info.DeviceType)
 				{

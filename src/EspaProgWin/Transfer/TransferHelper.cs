@@ -129,7 +129,7 @@ namespace EspaProgWin.Transfer
 		/// </summary>
 		public bool ClearFlashPages(uint _address, int _length)
 		{
-			for (uint adr = _address; adr < _address + (uint)_length; adr += FLASH_PAGE_SIZE)
+			for (uint adr = _address & ~(uint)(FLASH_PAGE_SIZE - 1); adr < _address + (uint)_length; adr += FLASH_PAGE_SIZE)
 			{
 				if (!m_commandLayer.SendCommandReceiveAck(m_factory.CreateClearFlashCommand(DeviceCode.STD, MemSelector.FLASH, adr)))
 					return false;

@@ -290,8 +290,16 @@ namespace EspaProgWin.USBCS
 			{
 				int signaled = WaitHandle.WaitAny(handles, CheckTimeout);
 
-				// Close event?
-				if (signaled == 0) return;
+				// Close event? An open connection is closed first
+				if (signaled == 0)
+				{
+					if (WorkingState != WorkerState.Closed)
+					{
+						WorkingState = WorkerState.Close;
+						ProcessWorkEvent(new WorkerEventInfo() { WorkerEvent = WorkerEvent.close });
+					}
+					return;
+				}
 
 				if (GetEvent(out eventInfo))
 				{
@@ -320,7 +328,7 @@ namespace EspaProgWin.USBCS
 					{
 						ConnectedDevice = _eventInfo.DeviceInfo;
 						if (ConnectedDevice != null)
-							DeviceList.Remove(ConnectedDevice);
+							DeviceList = DeviceList.FindAll((dev) => !dev.Equals(ConnectedDevice));
 
 						NextState(WorkerState.Connect);
 					}
