@@ -91,14 +91,19 @@ public class StackPanel : Panel
       if (!displayVerticalScrollbar && panel.AutoScroll && nextControlLocation.Y > bounds.Height) // dann auf alle Fälle ein vertikaler Scroller
       {
         bounds.Width -= SystemInformation.VerticalScrollBarWidth;
+        nextControlLocation = bounds.Location;
         foreach (Control control in panel.Controls)
         {
           if (control.Visible)
           {
+            nextControlLocation.Offset(control.Margin.Left, control.Margin.Top);
+            control.Location = nextControlLocation;
             Size s = control.GetPreferredSize(bounds.Size);
             if (!control.AutoSize)
               s.Width = bounds.Width - control.Margin.Left - control.Margin.Right;
             control.Size = s;
+            nextControlLocation.X = bounds.X;
+            nextControlLocation.Y += control.Height + control.Margin.Bottom;
           }
         }
       }

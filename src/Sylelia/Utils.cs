@@ -133,7 +133,7 @@ namespace Sylelia
             for (int i = 0; i < _count && i < _array.Length; i++)
             {
                 sb.AppendFormat(_itemFormat, _array[i]);
-                if (!_skipLastSeparator || i < _count - 1)
+                if (!_skipLastSeparator || i < Math.Min(_count, _array.Length) - 1)
                 {
                     sb.Append(_separator);
                 }

@@ -54,6 +54,7 @@ namespace EspaProgWin.Tests
             File.WriteAllBytes(path, data.ToArray());
 
             List<ElementText> list = new PrcTextImporter().ImportTextElements(path, ImportOptions.None);
+            File.Open(path, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();     // die Datei ist wieder frei
 
             Assert.Equal(2, list.Count);
             AssertElement(list[0], DeviceType.DEV_GRPMELD, 1, 5, 3, "Treppenhaus");
@@ -65,11 +66,12 @@ namespace EspaProgWin.Tests
         {
             string path = WriteFile("winmag.txt",
                 "Nr;Bezeichnung;Adresse;Text;Gruppe;Melder\r\n" +
-                "1760;Gruppe 5;5/0;Treppenhaus;5;0\r\n" +
-                "0;Melder 5/2;5/2;Büro 12;5;2\r\n" +
-                "885;Ausgang 3;3/0;Sirene;3;0\r\n");
+                "1760;Gruppe 5;5/1;Treppenhaus;0;0\r\n" +
+                "0;Melder 5/2;5/2;Büro 12;0;0\r\n" +
+                "885;Ausgang 3;3/1;Sirene;0;0\r\n");
 
             List<ElementText> list = new WinmagTextImporter().ImportTextElements(path, ImportOptions.None);
+            File.Open(path, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();     // die Datei ist wieder frei
 
             Assert.Equal(3, list.Count);
             AssertElement(list[0], DeviceType.DEV_GRPMELD, 0, 5, 0, "Treppenhaus");

@@ -14,6 +14,7 @@ namespace EspaProgWin.Tests
         {
             TextRuleHelper helper = new TextRuleHelper();
             helper.TextRule = _rule;
+            helper.SetInfoText(Placeholder.Type.Appearance, "Ein");
             helper.SetInfoText(Placeholder.Type.CodeText, "Feueralarm");
             helper.SetInfoText(Placeholder.Type.ObjectText, "12/3");
             helper.SetInfoText(Placeholder.Type.ElementText, "Treppenhaus Nord");

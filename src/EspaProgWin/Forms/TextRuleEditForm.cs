@@ -25,6 +25,7 @@ namespace EspaProgWin.Forms
 
             m_textRuleHelper = _textRuleHelper;
             m_espaConfig = _espaConfig;
+            txtTextRule.Text = m_textRuleHelper.TextRule;
 
             foreach (Placeholder.Type id in _placeholders)
             {
@@ -35,7 +36,6 @@ namespace EspaProgWin.Forms
                 lstPlaceholder.SelectedIndex = 0;
             }
 
-            txtTextRule.Text = m_textRuleHelper.TextRule;
             txtTextRule.Select(txtTextRule.TextLength, 0);
             UpdatePreview();
         }

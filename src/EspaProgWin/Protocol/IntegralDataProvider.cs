@@ -140,8 +140,10 @@ namespace EspaProgWin.Protocol
 
         private void StartBmzZuordnungsDialog(object obj)
         {
-            BmzZuordnungsTabelle dlg = new BmzZuordnungsTabelle(obj as List<BmzZuordnung>);
-            dlg.ShowDialog(MyApplication.MainWindow);
+            using (BmzZuordnungsTabelle dlg = new BmzZuordnungsTabelle(obj as List<BmzZuordnung>))
+            {
+                dlg.ShowDialog(MyApplication.MainWindow);
+            }
         }
 
         public override System.Collections.Generic.List<InputSettingsDefinition> GetSupportedInputSettings()

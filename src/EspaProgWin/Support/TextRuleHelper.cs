@@ -100,12 +100,12 @@ namespace EspaProgWin.Support
             if (splitArr.Length >= 1)
             {
                 int nSubObj;
-                if (splitArr.Length > 0 && int.TryParse(splitArr[0].Trim().TrimStart('0'), out nSubObj))
+                if (splitArr.Length > 0 && int.TryParse(splitArr[0].Trim(), out nSubObj))
                 {
                     if (_leadingZeros) _objectText = string.Format("{0:00000}", nSubObj); else _objectText = string.Format("{0}", nSubObj);
 
                     int nGroup;
-                    if (splitArr.Length > 1 && int.TryParse(splitArr[1].Trim().TrimStart('0'), out nGroup))
+                    if (splitArr.Length > 1 && int.TryParse(splitArr[1].Trim(), out nGroup))
                     {
                         if (_leadingZeros) _objectText += string.Format("/{0:00}", nGroup); else _objectText += string.Format("/{0}", nGroup);
                     }
@@ -164,6 +164,7 @@ namespace EspaProgWin.Support
                             offset = 0;
                             length = 0;
                             flags = Flag.None;
+                            first_text_appended_pos = -1;
                             state = State.ST_TYPE;
                         }
                         else

@@ -50,29 +50,31 @@ namespace EspaProgWin.TextImport
                 try
                 {
                     var connection=  String.Format(connectionString, filename);
-                    OleDbConnection connexion = new OleDbConnection(connection);
-                    connexion.Open();
-                    DataTable sheet = connexion.GetOleDbSchemaTable(OleDbSchemaGuid.Tables, new Object[] { null, null, null, "Table" });
-                    String first_sheet_name = sheet.Rows[0][2].ToString();
-                    String sheetQuery = String.Format("SELECT * FROM [{0}]", first_sheet_name);
-                    OleDbDataAdapter da = new OleDbDataAdapter(sheetQuery, connection);
-                    DataSet dataSet = new DataSet();
-                    da.Fill(dataSet);
-                    DataTable excelSheet = dataSet.Tables[0];
-                    m_columnCount = excelSheet.Columns.Count;
-                    for (int i = 0; i < excelSheet.Rows.Count; i++)
+                    using (OleDbConnection connexion = new OleDbConnection(connection))
                     {
-                        DataRow row = excelSheet.Rows[i];
-                        string[] items = new string[m_columnCount];
-                        for (int c = 0; c < row.ItemArray.Length; c++)
+                        connexion.Open();
+                        DataTable sheet = connexion.GetOleDbSchemaTable(OleDbSchemaGuid.Tables, new Object[] { null, null, null, "Table" });
+                        String first_sheet_name = sheet.Rows[0][2].ToString();
+                        String sheetQuery = String.Format("SELECT * FROM [{0}]", first_sheet_name);
+                        OleDbDataAdapter da = new OleDbDataAdapter(sheetQuery, connection);
+                        DataSet dataSet = new DataSet();
+                        da.Fill(dataSet);
+                        DataTable excelSheet = dataSet.Tables[0];
+                        m_columnCount = excelSheet.Columns.Count;
+                        for (int i = 0; i < excelSheet.Rows.Count; i++)
                         {
-                            var cell = row.ItemArray[c].ToString();
-                            items[c] = cell;
+                            DataRow row = excelSheet.Rows[i];
+                            string[] items = new string[m_columnCount];
+                            for (int c = 0; c < row.ItemArray.Length; c++)
+                            {
+                                var cell = row.ItemArray[c].ToString();
+                                items[c] = cell;
+                            }
+                            m_rows.Add(items);
                         }
-                        m_rows.Add(items);
+                        m_lastError = "";
+                        return true;
                     }
-                    m_lastError = "";
-                    return true;
                 }
                 catch (Exception ex) {
                     m_lastError = ex.Message;

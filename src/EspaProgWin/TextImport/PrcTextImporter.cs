@@ -23,46 +23,48 @@ namespace EspaProgWin.TextImport
       var fs = new FileStream(_filename, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
       var l_list = new List<ElementText>();
 
-      var br = new BinaryReader(fs);
-
-      var obj = new PrcObject();
-
-      var l_countBytesLastEvent = 0L;
-
-      while (!b_ende && !m_aborted)
+      using (var br = new BinaryReader(fs))
       {
-        obj.reset();
-        while (obj.needBytes())
-        {
-          if (br.BaseStream.Position < br.BaseStream.Length)
-          {
-            obj.put(br.ReadByte());
-          }
-          else
-          {
-            b_ende = true;
-            break;
-          }
-        }
 
-        if (!obj.needBytes())
-        {
+        var obj = new PrcObject();
 
-          if (obj.getGruppe() != 0)
+        var l_countBytesLastEvent = 0L;
+
+        while (!b_ende && !m_aborted)
+        {
+          obj.reset();
+          while (obj.needBytes())
           {
-            var s = obj.getZusatzText();
-            
-            // filter leere Texte wenn die entsprechende Option gesetzt wurde.
-            if ((s.Length > 0) || ((_options & ImportOptions.NoEmptyTextElements) == 0))
+            if (br.BaseStream.Position < br.BaseStream.Length)
             {
+              obj.put(br.ReadByte());
+            }
+            else
+            {
+              b_ende = true;
+              break;
+            }
+          }
 
-              var element = new ElementText(EventCodes.Alle_Ereignisse, obj.isSteuerGrp() ? DeviceType.DEV_AE : DeviceType.DEV_GRPMELD, obj.getZentrale(), obj.getGruppe(), (ushort) obj.getMelder(), s);
-              // alle erfolgreich importierten Textelemente in Liste merken.
-              l_list.Add(element);
-              // event mit jedem erfolgreich importierten Textelement verarbeiten.
-              OnElementTextImported(new ElementTextImportedEventArgs() { ElementText = element, BytesProcessed = br.BaseStream.Position - l_countBytesLastEvent });
-              // Anzahl Bytes diesen Event merken.
-              l_countBytesLastEvent = br.BaseStream.Position;
+          if (!obj.needBytes())
+          {
+
+            if (obj.getGruppe() != 0)
+            {
+              var s = obj.getZusatzText();
+            
+              // filter leere Texte wenn die entsprechende Option gesetzt wurde.
+              if ((s.Length > 0) || ((_options & ImportOptions.NoEmptyTextElements) == 0))
+              {
+
+                var element = new ElementText(EventCodes.Alle_Ereignisse, obj.isSteuerGrp() ? DeviceType.DEV_AE : DeviceType.DEV_GRPMELD, obj.getZentrale(), obj.getGruppe(), (ushort) obj.getMelder(), s);
+                // alle erfolgreich importierten Textelemente in Liste merken.
+                l_list.Add(element);
+                // event mit jedem erfolgreich importierten Textelement verarbeiten.
+                OnElementTextImported(new ElementTextImportedEventArgs() { ElementText = element, BytesProcessed = br.BaseStream.Position - l_countBytesLastEvent });
+                // Anzahl Bytes diesen Event merken.
+                l_countBytesLastEvent = br.BaseStream.Position;
+              }
             }
           }
         }

@@ -36,66 +36,68 @@ namespace EspaProgWin.TextImport
       var fs = new FileStream(_filename, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
       var elementList = new List<ElementText>();
 
-      var reader = new StreamReader(fs, Encoding.Default);
-      var line = "";
-      m_aborted = false;
-
-      var bytesReadSinceLastEvent = 0L;
-      
-      var rx = new Regex(TXT_REGEXP, RegexOptions.Compiled);
-
-      while (!m_aborted && !reader.EndOfStream)
+      using (var reader = new StreamReader(fs, Encoding.Default))
       {
-        line = reader.ReadLine();
-        var m = rx.Match(line);
-        if (m.Success)
+        var line = "";
+        m_aborted = false;
+
+        var bytesReadSinceLastEvent = 0L;
+      
+        var rx = new Regex(TXT_REGEXP, RegexOptions.Compiled);
+
+        while (!m_aborted && !reader.EndOfStream)
         {
-          var mtype = GetElementType(m.Groups[1].Value);
-          var type = DeviceType.DEV_NULL;
-          uint gruppe = 0, melder = 0;
-          switch (mtype)
+          line = reader.ReadLine();
+          var m = rx.Match(line);
+          if (m.Success)
           {
-            case WinmagTypes.WMTYPE_Gruppe:                            // 1760;Gruppe 1;1/1;I184/KSZ  11;0;0  
-              if (!uint.TryParse(m.Groups[5].Value, out gruppe))
-                continue;
-              melder = 0;
-              type = DeviceType.DEV_GRPMELD;
-              break;
-            case WinmagTypes.WMTYPE_Melder:                            // 0;Melder 1/1;1/1;I140/Melder Rauchm.;0;0 oder
-              // 0;EA-Modul 1/1/8;1/1;I136/E/M AIF;0;0 oder
-              // 0;EA-Modul 4/1/2;4/1;I138/E/M AÜFW;0;0 oder 
-              //190426;//PLS-LSP 188;1/1/10/1;PLSSK 1.21;
-              if (!uint.TryParse(m.Groups[5].Value, out gruppe))
-                continue;
-              if (!uint.TryParse(m.Groups[6].Value, out melder))
-                continue;
-              type = DeviceType.DEV_GRPMELD;
-              break;
-            case WinmagTypes.WMTYPE_Ausgang:                            // 885;Ausgang 1;1/1;I172/externes Netzgerät defekt;0;0
-              if (!uint.TryParse(m.Groups[5].Value, out gruppe))
-                continue;
-              melder = 0;
-              type = DeviceType.DEV_AE;
-              break;
-            case WinmagTypes.WMTYPE_Unbekannt:
-              type = DeviceType.DEV_NULL;
-              break;
-          }
+            var mtype = GetElementType(m.Groups[1].Value);
+            var type = DeviceType.DEV_NULL;
+            uint gruppe = 0, melder = 0;
+            switch (mtype)
+            {
+              case WinmagTypes.WMTYPE_Gruppe:                            // 1760;Gruppe 1;1/1;I184/KSZ  11;0;0  
+                if (!uint.TryParse(m.Groups[2].Value, out gruppe))
+                  continue;
+                melder = 0;
+                type = DeviceType.DEV_GRPMELD;
+                break;
+              case WinmagTypes.WMTYPE_Melder:                            // 0;Melder 1/1;1/1;I140/Melder Rauchm.;0;0 oder
+                // 0;EA-Modul 1/1/8;1/1;I136/E/M AIF;0;0 oder
+                // 0;EA-Modul 4/1/2;4/1;I138/E/M AÜFW;0;0 oder 
+                //190426;//PLS-LSP 188;1/1/10/1;PLSSK 1.21;
+                if (!uint.TryParse(m.Groups[2].Value, out gruppe))
+                  continue;
+                if (!uint.TryParse(m.Groups[3].Value, out melder))
+                  continue;
+                type = DeviceType.DEV_GRPMELD;
+                break;
+              case WinmagTypes.WMTYPE_Ausgang:                            // 885;Ausgang 1;1/1;I172/externes Netzgerät defekt;0;0
+                if (!uint.TryParse(m.Groups[2].Value, out gruppe))
+                  continue;
+                melder = 0;
+                type = DeviceType.DEV_AE;
+                break;
+              case WinmagTypes.WMTYPE_Unbekannt:
+                type = DeviceType.DEV_NULL;
+                break;
+            }
 
-          var text = m.Groups[4].Value;
-          if ((_options & ImportOptions.NoEmptyTextElements) != 0)
-          {
-            if (text.Length == 0)
-              continue;
-          }
-          if (type != DeviceType.DEV_NULL)
-          {
-            var element = new ElementText(EventCodes.Alle_Ereignisse, type, 0, gruppe, (ushort) melder, text);
+            var text = m.Groups[4].Value;
+            if ((_options & ImportOptions.NoEmptyTextElements) != 0)
+            {
+              if (text.Length == 0)
+                continue;
+            }
+            if (type != DeviceType.DEV_NULL)
+            {
+              var element = new ElementText(EventCodes.Alle_Ereignisse, type, 0, gruppe, (ushort) melder, text);
 
-            elementList.Add(element);
-            OnElementTextImported(new ElementTextImportedEventArgs() { ElementText = element, BytesProcessed = reader.BaseStream.Position - bytesReadSinceLastEvent });
+              elementList.Add(element);
+              OnElementTextImported(new ElementTextImportedEventArgs() { ElementText = element, BytesProcessed = reader.BaseStream.Position - bytesReadSinceLastEvent });
+            }
+            bytesReadSinceLastEvent = reader.BaseStream.Position;
           }
-          bytesReadSinceLastEvent = reader.BaseStream.Position;
         }
       }
       return (elementList);
@@ -103,13 +105,13 @@ namespace EspaProgWin.TextImport
 
     private WinmagTypes GetElementType(string _matchedType)
     {
-      if (_matchedType == TXT_GRUPPE)
+      if (string.Equals(_matchedType, TXT_GRUPPE, StringComparison.OrdinalIgnoreCase))
         return (WinmagTypes.WMTYPE_Gruppe);
-      else if (_matchedType == TXT_MELDER)
+      else if (string.Equals(_matchedType, TXT_MELDER, StringComparison.OrdinalIgnoreCase))
         return (WinmagTypes.WMTYPE_Melder);
-      else if (_matchedType == TXT_MODUL)
+      else if (string.Equals(_matchedType, TXT_MODUL, StringComparison.OrdinalIgnoreCase))
         return (WinmagTypes.WMTYPE_Melder);
-      else if (_matchedType == TXT_AUSGANG)
+      else if (string.Equals(_matchedType, TXT_AUSGANG, StringComparison.OrdinalIgnoreCase))
         return (WinmagTypes.WMTYPE_Ausgang);
       else
         return (WinmagTypes.WMTYPE_Unbekannt);
