@@ -56,7 +56,6 @@ namespace EspaProgWin.TextImport
               // filter leere Texte wenn die entsprechende Option gesetzt wurde.
               if ((s.Length > 0) || ((_options & ImportOptions.NoEmptyTextElements) == 0))
               {
-
                 var element = new ElementText(EventCodes.Alle_Ereignisse, obj.isSteuerGrp() ? DeviceType.DEV_AE : DeviceType.DEV_GRPMELD, obj.getZentrale(), obj.getGruppe(), (ushort) obj.getMelder(), s);
                 // alle erfolgreich importierten Textelemente in Liste merken.
                 l_list.Add(element);
