@@ -57,8 +57,7 @@ namespace IntelHexCodec
         {
             string str = System.Text.Encoding.ASCII.GetString(_data);
             str = str.TrimEnd('\0');
-            HexLineRecord record = new HexLineRecord(str);
-            return (ICommand)record;
+            return new HexLineRecord(str);
         }
     }
 }

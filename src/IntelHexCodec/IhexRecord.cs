@@ -95,7 +95,7 @@ namespace IntelHexCodec
             buff[o++] = (byte)len;
             buff[o++] = (byte)((m_address >> 8) & 0xFF);          // AH
             buff[o++] = (byte)(m_address & 0xFF);                 // AL
-            buff[o++] = (byte)m_type;
+            buff[o++] = m_type;
             for (int i = 0; i < len; i++)
             {
                 buff[o++] = m_data[i];
@@ -117,7 +117,7 @@ namespace IntelHexCodec
             {
                 record = new IhexRecord();
                 record.Address = (UInt16)((_data[2] << 8 & 0xFF00) | (_data[1] & 0xFF));
-                record.Type = (byte)_data[3];
+                record.Type = _data[3];
                 int len = _data[0];
                 if (len > 0)
                 {
