@@ -428,7 +428,7 @@ namespace IntelHexCodec
                     m_state = State.GET_EOF;
                     m_stateInLen = 1;
 
-                    if (m_inputSOF == (byte)'%')
+                    if (m_inputSOF == (byte)Code.SOF2)
                     {
                         m_inputCS = 0;  // Checksum is not verified for this start code
                         goto case State.GET_EOF;
@@ -498,7 +498,7 @@ namespace IntelHexCodec
         protected virtual bool putToInputBuf(byte _b)
         {
             byte[] inBuf = getInputBuf();
-            if (m_inputLength < 142)
+            if (m_inputLength < (int)Size.IHEX_INPUT_BUFSIZE)
             {
                 inBuf[m_inputLength] = _b;
                 m_inputSum += _b;
