@@ -320,7 +320,7 @@ namespace USBCS
         {
             lock (m_sync)
             {
-                FT_STATUS status = FT_OpenEx(_serial, (UInt32)FT_OPEN_BY_SERIAL_NUMBER, ref m_handle);
+                FT_STATUS status = FT_OpenEx(_serial, FT_OPEN_BY_SERIAL_NUMBER, ref m_handle);
                 return errorToException(status);
             }
         }
@@ -329,7 +329,7 @@ namespace USBCS
         {
             lock (m_sync)
             {
-                FT_STATUS status = FT_OpenEx(_description, (UInt32)FT_OPEN_BY_DESCRIPTION, ref m_handle);
+                FT_STATUS status = FT_OpenEx(_description, FT_OPEN_BY_DESCRIPTION, ref m_handle);
                 return errorToException(status);
             }
         }
@@ -340,7 +340,7 @@ namespace USBCS
             {
                 IntPtr intPtrLocation = new IntPtr(_location);
 
-                FT_STATUS status = FT_OpenEx(intPtrLocation, (UInt32)FT_OPEN_BY_LOCATION, ref m_handle);
+                FT_STATUS status = FT_OpenEx(intPtrLocation, FT_OPEN_BY_LOCATION, ref m_handle);
                 return errorToException(status);
             }
         }

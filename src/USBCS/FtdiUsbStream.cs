@@ -36,7 +36,7 @@ namespace USBCS
       m_logToFile = _logToFile;
       m_readTimeout = Timeout.Infinite;
       m_rxEvent = new EventWaitHandle(false, EventResetMode.AutoReset);
-      if (!m_ftdi.SetEventNotification((uint)FTDIWrapper.FT_EVENT_RXCHAR, m_rxEvent.SafeWaitHandle))
+      if (!m_ftdi.SetEventNotification(FTDIWrapper.FT_EVENT_RXCHAR, m_rxEvent.SafeWaitHandle))
       {
         throw new Exception("Keine USB-Event-Notification verfügbar!");
       }

@@ -135,8 +135,7 @@ namespace USBCS
     /// </summary>
     public override string ToString()
     {
-      string str = String.Format("{0} #{1}", Description, Id);
-      return str;
+      return String.Format("{0} #{1}", Description, Id);
     }
         /// <summary>
     /// Equals
