@@ -83,7 +83,7 @@ namespace USBCS
                 if (ret_val)
                 {
                     m_ftdi.ResetDevice();
-                    m_ftdi.Purge(3);
+                    m_ftdi.Purge(FTDIWrapper.FT_PURGE_RX | FTDIWrapper.FT_PURGE_TX);
                     m_ftdi.ResetDevice();
 
                     m_ftdi.SetTimeouts(3000, 3000);

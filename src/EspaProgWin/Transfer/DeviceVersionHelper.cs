@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Text;
+using IntelHexCodec;
 using IntelHexComm.Structures;
 using Sylelia;
 using System.IO;
@@ -161,7 +162,7 @@ namespace EspaProgWin.Transfer
 			byte[] buffer;
 			int bytesTransmitted;
 
-			bool fine = transfer.ReceiveData(524328, length, 5, out buffer, out bytesTransmitted, "", "");
+			bool fine = transfer.ReceiveData(0x80028, length, (int)MemSelector.FLASH, out buffer, out bytesTransmitted, "", "");
 			if (fine)
 			{
 				if (bytesTransmitted >= length)

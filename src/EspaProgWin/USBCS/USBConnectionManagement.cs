@@ -336,7 +336,7 @@ namespace EspaProgWin.USBCS
 
 				case WorkerState.Connect:
 					m_usbClient = new FtdiUsbSerialClient(ConnectedDevice.Description, ConnectedDevice.Serial);
-					if (m_usbClient.Open(57600, 8, 0, 0))
+					if (m_usbClient.Open(57600, FTDIWrapper.FT_BITS_8, FTDIWrapper.FT_STOP_BITS_1, FTDIWrapper.FT_PARITY_NONE))
 					{
 						UsbStream = m_usbClient.GetStream();
 						NextState(WorkerState.ReadInfo);
