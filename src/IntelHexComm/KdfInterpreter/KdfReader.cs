@@ -334,7 +334,7 @@ namespace IntelHexComm.KdfInterpreter
 			{
 				if (Convert.ToChar(df.Ident) == 'K')
 				{
-					if (df.Len < 1007)
+					if (df.Len < SIZEOF_ESPAKONFIG_UPC_PROTOCOLS)
 					{
 						if (m_deviceType == HardwareType.HW_UNKNOWN) //change only if not a known device
 							m_deviceType = HardwareType.HW_ADP_ESPA; //Club ADP mit espa module
@@ -501,7 +501,7 @@ namespace IntelHexComm.KdfInterpreter
 			// old "fei_xvs 07.07.06" bit, now always on
 			_espaConfig.ShowEventDescriptionText = true;
 
-			_espaConfig.LeadingZeros = ((int)tkdAllgemein.DisplayProtokollOption & 8) != 0;
+			_espaConfig.LeadingZeros = (tkdAllgemein.DisplayProtokollOption & DPO_VORNULLEN_ANZEIGEN) != 0;
 			if (Enum.IsDefined(typeof(Sonderversion), tkdAllgemein.Sys[10]))
 				_espaConfig.Sonderversion = (Sonderversion)tkdAllgemein.Sys[10];
 			_espaConfig.SMSConfig.SuppressGsmFaultMessage = ((tkdAllgemein.ExtendWord & 8) != 0);
@@ -637,7 +637,7 @@ namespace IntelHexComm.KdfInterpreter
 
 			//K from firmware version line 4
 
-			if (_field.Len >= 139)
+			if (_field.Len >= SIZEOF_ESPAKONFIG_MIT_TEXTRULE)
 			{
 				_espaConfig.DefaultTextRule = getString<ushort>(tkdEspaKonfig.OriginalTextRule);
 				_espaConfig.EspaComTimeout = tkdEspaKonfig.ComTimeout > 0 ? tkdEspaKonfig.ComTimeout : 120000;
@@ -647,11 +647,11 @@ namespace IntelHexComm.KdfInterpreter
 				//conversion of old encoded data
 				_espaConfig.DefaultTextRule =
 					string.Format("{0}{1}{2}",
-					(((_espaConfig.Flags & 1) != 0) ? "" : "[C] "),
-					(((_espaConfig.Flags & 2) != 0) ? "" : "[O] "),
+					(((_espaConfig.Flags & ESPAKONFIG_OHNE_CODE) != 0) ? "" : "[C] "),
+					(((_espaConfig.Flags & ESPAKONFIG_OHNE_GRPMLD) != 0) ? "" : "[O] "),
 					"[E]");
 			}
-			if (_field.Len >= 141)
+			if (_field.Len >= SIZEOF_ESPAKONFIG_MIT_TIMEZONE)
 			{
 				_espaConfig.Timezone = tkdEspaKonfig.Timezone;
 				_espaConfig.AutoDST = tkdEspaKonfig.AutoDST != 0;
@@ -672,7 +672,7 @@ namespace IntelHexComm.KdfInterpreter
 
 			_espaPortConfig.PortAdress = tkdEspaKonfig.EigenAdr;
 
-			if (_field.Len >= 1007) //K from firmware Version line 14
+			if (_field.Len >= SIZEOF_ESPAKONFIG_UPC_PROTOCOLS) //K from firmware Version line 14
 			{
 				_espaConfig.OutputProtocolCode = tkdEspaKonfig.Protocol;
 				_espaConfig.ClientIPConfig.StaticIP = tkdEspaKonfig.StaticIP;
@@ -711,16 +711,16 @@ namespace IntelHexComm.KdfInterpreter
 				//End 14
 			}
 			//K from firmware Version line 18
-			if (_field.Len >= 1011)
+			if (_field.Len >= SIZEOF_ESPAKONFIG_REFRESH_TIME)
 				_espaConfig.RefreshEventTime = tkdEspaKonfig.RefreshEventTime;
 
-			if (_field.Len >= 1077)
+			if (_field.Len >= SIZEOF_ESPAKONFIG_APPEARANCE_TEXT)
 			{
 				_espaConfig.AppearanceText = getString<ushort>(tkdEspaKonfig.OriginalAppearanceText);
 				_espaConfig.DisappearanceText = getString<ushort>(tkdEspaKonfig.OriginalDisappearanceText);
 			}
 
-			if (_field.Len >= 1242)
+			if (_field.Len >= SIZEOF_ESPAKONFIG_ESPA_X)
 			{
 				_espaConfig.EspaXConfig.Address = getString<byte>(tkdEspaKonfig.EspaXAddress);
 				_espaConfig.EspaXConfig.Port = tkdEspaKonfig.EspaXPort;
@@ -731,7 +731,7 @@ namespace IntelHexComm.KdfInterpreter
 			if (this.m_deviceType == HardwareType.HW_ADP_ESPA)
 			{
 				//for adp espa6, the protocol config is not read from the KDF K record but set by extended field!
-				_espaConfig.OutputProtocolCode = 1;
+				_espaConfig.OutputProtocolCode = SIOPROT_ESPA;
 			}
 
 			return true;
@@ -787,10 +787,10 @@ namespace IntelHexComm.KdfInterpreter
 
 			switch (info.EventArt)
 			{
-				case 0:
+				case EVENTART_KOMMEND:
 					rule.RuleType = RuleTypes.In;
 					break;
-				case 1:
+				case EVENTART_GEHEND:
 					rule.RuleType = RuleTypes.Out;
 					break;
 				default:
