@@ -267,7 +267,7 @@ namespace IntelHexComm.KdfInterpreter
             header.fixInfo.Ident[7] = (byte)'F';
             header.fixInfo.Ident[8] = 0;
             header.fixInfo.Len = (ushort)SyleliaHelper.size_of<TKDHeader>.Size;
-            header.fixInfo.FieldNum = 27; // Constant, number of kdf-tables.
+            header.fixInfo.FieldNum = DATAFIELDNUM; // Constant, number of kdf-tables.
 
             lastKdfAddress = (uint)SyleliaHelper.size_of<TKDHeader>.Size;
 
@@ -332,7 +332,7 @@ namespace IntelHexComm.KdfInterpreter
                         allgemein.IMTAddress = m_bmzPortConfig.PortAdress;
                         if (m_espaConfig.LeadingZeros)
                         {
-                            allgemein.DisplayProtokollOption |= 8;
+                            allgemein.DisplayProtokollOption |= DPO_VORNULLEN_ANZEIGEN;
                             allgemein.VornullenBmz = 0;
                             allgemein.VornullenGruppe = 5;
                             allgemein.VornullenMelder = 2;
@@ -385,7 +385,7 @@ namespace IntelHexComm.KdfInterpreter
                         Dictionary<ushort, string> codeToText = new Dictionary<ushort, string>();
                         foreach (SysText s in m_codeTextList)
                         {
-                            codeToText[(ushort)(byte)s.EventCode] = s.Text;
+                            codeToText[(ushort)s.EventCode] = s.Text;
                         }
 
                         int targetOffset = 0;
@@ -495,7 +495,7 @@ namespace IntelHexComm.KdfInterpreter
 
         private void createKdfRecords()
         {
-            m_kdfSios.Add(SioToKdf(128, m_bmzPortConfig, 1));
+            m_kdfSios.Add(SioToKdf(SIOPROT_BMZ, m_bmzPortConfig, 1));
             m_kdfSios.Add(SioToKdf(m_espaConfig.OutputProtocolCode, m_outputPortConfig, 2));
 
             Dictionary<Rule, int> ruleToNum = new Dictionary<Rule, int>(new SyleliaHelper.ReferenceEqualityComparer<Rule>());
@@ -798,34 +798,34 @@ namespace IntelHexComm.KdfInterpreter
             switch (_portConfig.Parity)
             {
                 case (ParityBits.none):
-                    sio.Paritaet = 0;
+                    sio.Paritaet = SIOPARITY_NONE;
                     break;
                 case (ParityBits.odd):
-                    sio.Paritaet = 1;
+                    sio.Paritaet = SIOPARITY_ODD;
                     break;
                 case (ParityBits.even):
-                    sio.Paritaet = 2;
+                    sio.Paritaet = SIOPARITY_EVEN;
                     break;
                 case (ParityBits.zero):
-                    sio.Paritaet = 3;
+                    sio.Paritaet = SIOPARITY_0;
                     break;
                 case (ParityBits.one):
-                    sio.Paritaet = 4;
+                    sio.Paritaet = SIOPARITY_1;
                     break;
                 default:
-                    sio.Paritaet = 0;
+                    sio.Paritaet = SIOPARITY_NONE;
                     break;
             }
             switch (_portConfig.StopBit)
             {
                 case (StopBits.one):
-                    sio.StopBits = 0;
+                    sio.StopBits = STOPBITS_1;
                     break;
                 case (StopBits.two):
-                    sio.StopBits = 2;
+                    sio.StopBits = STOPBITS_2;
                     break;
                 default:
-                    sio.StopBits = 0;
+                    sio.StopBits = STOPBITS_1;
                     break;
             }
             sio.Option1 = 0;
@@ -874,7 +874,7 @@ namespace IntelHexComm.KdfInterpreter
             cfg.EigenAdr = m_outputPortConfig.PortAdress;
             cfg.MsgPause = m_espaConfig.MessagePause;
             cfg.TextWartezeit = m_espaConfig.TextWaitTime;
-            copyTextToKdf(m_espaConfig.DefaultTextRule, cfg.DefaultTextRule, cfg.OriginalTextRule, 40);
+            copyTextToKdf(m_espaConfig.DefaultTextRule, cfg.DefaultTextRule, cfg.OriginalTextRule, REGELTXTLEN);
             cfg.ComTimeout = m_espaConfig.EspaComTimeout;
             if (m_protocolDataProvider.ProtocolNeedsTimezone)
             {
@@ -920,8 +920,8 @@ namespace IntelHexComm.KdfInterpreter
             strcpy(cfg.SOSTransmitterCode, m_espaConfig.SOSAccessConfig.TransmitterCode);
             strcpy(cfg.SOSEventCode, m_espaConfig.SOSAccessConfig.EventCode);
 
-            copyTextToKdf(m_espaConfig.AppearanceText, cfg.AppearanceText, cfg.OriginalAppearanceText, 10);
-            copyTextToKdf(m_espaConfig.DisappearanceText, cfg.DisappearanceText, cfg.OriginalDisappearanceText, 10);
+            copyTextToKdf(m_espaConfig.AppearanceText, cfg.AppearanceText, cfg.OriginalAppearanceText, APPEARANCE_TEXT_LEN);
+            copyTextToKdf(m_espaConfig.DisappearanceText, cfg.DisappearanceText, cfg.OriginalDisappearanceText, APPEARANCE_TEXT_LEN);
 
             strcpy(cfg.EspaXAddress, m_espaConfig.EspaXConfig.Address);
             cfg.EspaXPort = m_espaConfig.EspaXConfig.Port;
@@ -996,8 +996,8 @@ namespace IntelHexComm.KdfInterpreter
             r.Info.EigenText = (byte)(_rule.UseCustomMessage ? 1 : 0);
             r.Info.TxCount = _rule.AlarmTXCount;
             r.Info.BleepMode = _rule.PagerBleepMode;
-            copyTextToKdf(_rule.Name, null, r.Info.Name, 32);
-            copyTextToKdf(_rule.CustomMessage, r.Info.Text, r.Info.OriginalText, 40);
+            copyTextToKdf(_rule.Name, null, r.Info.Name, REGELNAMELEN);
+            copyTextToKdf(_rule.CustomMessage, r.Info.Text, r.Info.OriginalText, REGELTXTLEN);
             r.Reserve = 0;
             r.CheckSum = KdfHelper.CalcChecksum<TKDEspaRegel>(r);
             return r;
@@ -1039,8 +1039,8 @@ namespace IntelHexComm.KdfInterpreter
             a.Info.EigenText = (byte)(_exclusion.UseCustomMessage ? 1 : 0);
             a.Info.TxCount = _exclusion.AlarmTXCount;
             a.Info.BleepMode = _exclusion.PagerBleepMode;
-            copyTextToKdf(_exclusion.Name, null, a.Info.Name, 32);
-            copyTextToKdf(_exclusion.CustomMessage, a.Info.Text, a.Info.OriginalText, 40);
+            copyTextToKdf(_exclusion.Name, null, a.Info.Name, REGELNAMELEN);
+            copyTextToKdf(_exclusion.CustomMessage, a.Info.Text, a.Info.OriginalText, REGELTXTLEN);
             a.Reserve = 0;
             a.CheckSum = 0;
             return a;
@@ -1051,7 +1051,7 @@ namespace IntelHexComm.KdfInterpreter
             TKDEspaPagerGrp g = SyleliaHelper.create_struct<TKDEspaPagerGrp>();
             g.Ident = identToByte('M');
             g.Nummer = (ushort)_num;
-            SyleliaHelper.array_convert_copy<char, ushort>(_pagerGroup.GroupName.ToCharArray(), g.Name, Math.Min(_pagerGroup.GroupName.Length, 32));
+            SyleliaHelper.array_convert_copy<char, ushort>(_pagerGroup.GroupName.ToCharArray(), g.Name, Math.Min(_pagerGroup.GroupName.Length, PAGERNAMELEN));
             g.CheckSum = KdfHelper.CalcChecksum<TKDEspaPagerGrp>(g);
             return g;
         }
@@ -1061,8 +1061,8 @@ namespace IntelHexComm.KdfInterpreter
             TKDEspaPager p = SyleliaHelper.create_struct<TKDEspaPager>();
             p.Ident = identToByte('L');
             p.Nummer = (ushort)_num;
-            SyleliaHelper.array_convert_copy<char, ushort>(_pager.PagerName.ToCharArray(), p.Name, Math.Min(_pager.PagerName.Length, 32));
-            Buffer.BlockCopy(ASCIIEncoding.ASCII.GetBytes(_pager.PagerPhoneNumber), 0, p.TelNo, 0, Math.Min(_pager.PagerPhoneNumber.Length, 64));
+            SyleliaHelper.array_convert_copy<char, ushort>(_pager.PagerName.ToCharArray(), p.Name, Math.Min(_pager.PagerName.Length, PAGERNAMELEN));
+            Buffer.BlockCopy(ASCIIEncoding.ASCII.GetBytes(_pager.PagerPhoneNumber), 0, p.TelNo, 0, Math.Min(_pager.PagerPhoneNumber.Length, PAGERTELNOLEN));
             p.MaxPrio = _pager.MaxPriority;
             p.CheckSum = KdfHelper.CalcChecksum<TKDEspaPager>(p);
             return p;
@@ -1111,7 +1111,7 @@ namespace IntelHexComm.KdfInterpreter
             t.Option = _option;
             t.Start = (byte)_start;
             t.Length = (byte)_length;
-            copyTextToKdf(_triggerText, t.Text, t.OriginalText, 40);
+            copyTextToKdf(_triggerText, t.Text, t.OriginalText, REGELTXTLEN);
             t.CheckSum = KdfHelper.CalcChecksum<TKDTextTrigger>(t);
             return t;
         }
