@@ -48,7 +48,7 @@ namespace IntelHexComm
             }
 
             int kdMaxLen = 0;
-            if (ptrList.KDMaxLenType == 1)
+            if (ptrList.KDMaxLenType == (byte)KDFMaxLenType.KByte)
                 kdMaxLen = ptrList.KDMaxLen * 1024;
             else
                 kdMaxLen = ptrList.KDMaxLen;

@@ -192,7 +192,7 @@ namespace EspaProgWin.KdfInterpreter
             field.Adr = 0;
             field.FieldNum = (ushort)(_defaultKdfCodeTextBlock.Length / Utils.size_of<TKDSysText>.Size);
             field.Len = (ushort)Utils.size_of<TKDSysText>.Size;
-            field.Ident = (byte)char.ConvertToUtf32("X", 0);
+            field.Ident = (byte)CODETEXTIDENT;
 
             KdfHelper.ReadCodeText(_defaultKdfCodeTextBlock, field, _codeTextList);
         }
