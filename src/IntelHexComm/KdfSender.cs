@@ -40,7 +40,7 @@ namespace IntelHexComm
 
             // get ptr list
             FireTransferProgress(0, EspaProgWin.MainWindow._Text("Lese Pointerliste..."));
-            IntelHexComm.Structures.PointerList ptrList;
+            PointerList ptrList;
             if (!th.ReadPtrList(out ptrList))
             {
                 FireTransferFailed(EspaProgWin.MainWindow._Text("Fehler beim Lesen der Pointerliste!"));

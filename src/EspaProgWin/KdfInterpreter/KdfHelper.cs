@@ -75,8 +75,7 @@ namespace EspaProgWin.KdfInterpreter
         /// <returns></returns>
         public static IEnumerable<T> GetRecords<T>(byte[] _kdf, datafield _field) where T : struct
         {
-            int offset = (int)_field.Adr;
-            return GetRecords<T>(_kdf, (int)_field.FieldNum, (int)_field.Len, offset);
+            return GetRecords<T>(_kdf, _field.FieldNum, _field.Len, (int)_field.Adr);
         }
 
         /// <summary>
@@ -94,8 +93,7 @@ namespace EspaProgWin.KdfInterpreter
         {
             for (int i = 0; i < _fieldNum; i++)
             {
-                T iterator = Utils.buffer_to_struct<T>(_recordBlock, _offset);
-                yield return iterator;
+                yield return Utils.buffer_to_struct<T>(_recordBlock, _offset);
                 _offset += _fieldLen;
             }
         }
@@ -120,7 +118,7 @@ namespace EspaProgWin.KdfInterpreter
                 string codeText = Encoding.Default.GetString(sysText.Text);
 
                 int index = _codeTextList.FindIndex(item => item.EventCode == ownCode);
-                SysText codeTextItem = new SysText(ownCode, codeText.Trim(' ', '\t', '\0')); ;
+                SysText codeTextItem = new SysText(ownCode, codeText.Trim(' ', '\t', '\0'));
 
                 if (index >= 0)
                 {

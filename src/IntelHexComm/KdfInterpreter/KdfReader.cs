@@ -864,14 +864,14 @@ namespace IntelHexComm.KdfInterpreter
 				if (rel.PagerIstGrp != 0)
 				{
 					PagerGroup pagerGrp;
-					if (!_pagerGrpNumberMap.TryGetValue((int)rel.Pager, out pagerGrp))
+					if (!_pagerGrpNumberMap.TryGetValue(rel.Pager, out pagerGrp))
 						return false;
 					rule.TargetPagerGroupList.Add(pagerGrp);
 				}
 				else
 				{
 					Pager pager;
-					if (!_pagerNumberMap.TryGetValue((int)rel.Pager, out pager))
+					if (!_pagerNumberMap.TryGetValue(rel.Pager, out pager))
 						return false;
 					rule.TargetPagerList.Add(pager);
 				}
@@ -885,11 +885,11 @@ namespace IntelHexComm.KdfInterpreter
 			foreach (TKDPagerGrpZuPager rel in KdfHelper.GetRecords<TKDPagerGrpZuPager>(_kdf, _field))
 			{
 				PagerGroup pagerGrp;
-				if (!_pagerGrpNumberMap.TryGetValue((int)rel.PagerGruppe, out pagerGrp))
+				if (!_pagerGrpNumberMap.TryGetValue(rel.PagerGruppe, out pagerGrp))
 					return false;
 
 				Pager pager;
-				if (!_pagerNumberMap.TryGetValue((int)rel.Pager, out pager))
+				if (!_pagerNumberMap.TryGetValue(rel.Pager, out pager))
 					return false;
 
 				pagerGrp.Pagers.Add(pager);
@@ -916,10 +916,10 @@ namespace IntelHexComm.KdfInterpreter
 			foreach (TKDTriggerRelation rel in KdfHelper.GetRecords<TKDTriggerRelation>(_kdf, _field))
 			{
 				T rule;
-				if (!_ruleNumberMap.TryGetValue((int)rel.RegelIndex, out rule))
+				if (!_ruleNumberMap.TryGetValue(rel.RegelIndex, out rule))
 					return false;
 				TextTrigger trigger;
-				if (!_triggerNumberMap.TryGetValue((int)rel.TriggerIndex, out trigger))
+				if (!_triggerNumberMap.TryGetValue(rel.TriggerIndex, out trigger))
 					return false;
 
 				List<TextTrigger> triggerList;
@@ -1119,9 +1119,8 @@ namespace IntelHexComm.KdfInterpreter
 						if (df.Len != Utils.size_of<IntelHexComm.Structures.Kdf_1_0.TKDEspaRegel>.Size)
 							return false;
 						df_copy.Len = (ushort)Utils.size_of<TKDEspaRegel>.Size;
-						foreach (IntelHexComm.Structures.Kdf_1_0.TKDEspaRegel rule in KdfHelper.GetRecords<IntelHexComm.Structures.Kdf_1_0.TKDEspaRegel>(_kdf, df))
+						foreach (IntelHexComm.Structures.Kdf_1_0.TKDEspaRegel old in KdfHelper.GetRecords<IntelHexComm.Structures.Kdf_1_0.TKDEspaRegel>(_kdf, df))
 						{
-							IntelHexComm.Structures.Kdf_1_0.TKDEspaRegel old = rule;
 							TKDEspaRegel kdfRule = Utils.create_struct<TKDEspaRegel>();
 
 							kdfRule.Ident = old.Ident;
@@ -1155,9 +1154,8 @@ namespace IntelHexComm.KdfInterpreter
 						if (df.Len != Utils.size_of<IntelHexComm.Structures.Kdf_1_0.TKDEspaAusnahme>.Size)
 							return false;
 						df_copy.Len = (ushort)Utils.size_of<TKDEspaAusnahme>.Size;
-						foreach (IntelHexComm.Structures.Kdf_1_0.TKDEspaAusnahme re in KdfHelper.GetRecords<IntelHexComm.Structures.Kdf_1_0.TKDEspaAusnahme>(_kdf, df))
+						foreach (IntelHexComm.Structures.Kdf_1_0.TKDEspaAusnahme old in KdfHelper.GetRecords<IntelHexComm.Structures.Kdf_1_0.TKDEspaAusnahme>(_kdf, df))
 						{
-							IntelHexComm.Structures.Kdf_1_0.TKDEspaAusnahme old = re;
 							TKDEspaAusnahme kdfRe = Utils.create_struct<TKDEspaAusnahme>();
 
 							kdfRe.Ident = old.Ident;
