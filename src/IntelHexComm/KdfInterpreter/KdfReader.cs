@@ -82,8 +82,8 @@ namespace IntelHexComm.KdfInterpreter
 
 		public bool ReadKdf(byte[] _kdf)
 		{
-			foreach (IList df in m_allObjectLists)
-				df.Clear();
+			foreach (IList list in m_allObjectLists)
+				list.Clear();
 
 			List<datafield> datafields = checkKdf(ref _kdf);
 			if (datafields == null)
@@ -938,11 +938,11 @@ namespace IntelHexComm.KdfInterpreter
 				T rule = rule2trigger.Key;
 				List<TextTrigger> triggerList = rule2trigger.Value;
 
-				int num = 1;
+				int triggerNo = 1;
 				//get the first two triggers
 				foreach (TextTrigger trigger in triggerList)
 				{
-					if (num == 1)
+					if (triggerNo == 1)
 					{
 						rule.TextTrigger1SearchString = trigger.TriggerText;
 						rule.TextTrigger1Option = trigger.Option;
@@ -957,7 +957,7 @@ namespace IntelHexComm.KdfInterpreter
 							rule.TextTrigger2Option = (byte)TriggerOption.TO_DISAPPEARANCE;
 						break;
 					}
-					num++;
+					triggerNo++;
 				}
 			}
 
@@ -966,9 +966,9 @@ namespace IntelHexComm.KdfInterpreter
 
 		private bool readUnicodeConvert(byte[] _kdf, datafield _field, List<CharacterConversion> _list)
 		{
-			foreach (TKDUnicodeKonvert display in KdfHelper.GetRecords<TKDUnicodeKonvert>(_kdf, _field))
+			foreach (TKDUnicodeKonvert kdfKonv in KdfHelper.GetRecords<TKDUnicodeKonvert>(_kdf, _field))
 			{
-				CharacterConversion conv = new CharacterConversion((char)display.Unicode, display.AsciiCode);
+				CharacterConversion conv = new CharacterConversion((char)kdfKonv.Unicode, kdfKonv.AsciiCode);
 				_list.Add(conv);
 			}
 			return true;
