@@ -507,7 +507,7 @@ namespace IntelHexComm.KdfInterpreter
                 ruleNum++;
             }
 
-            SortedDictionary<ushort, List<RuleExclusion>> ruleHashToExclusions = new SortedDictionary<ushort, List<RuleExclusion>>();
+            SortedDictionary<ushort, List<RuleExclusion>> ruleIndexToExclusions = new SortedDictionary<ushort, List<RuleExclusion>>();
             foreach (RuleExclusion e in m_exclusionList)
             {
                 int ruleIndex = findElementInKdf<Rule>(e.ReferenceRule, ruleToNum);
@@ -515,19 +515,19 @@ namespace IntelHexComm.KdfInterpreter
                     continue;
 
                 List<RuleExclusion> exList;
-                if (!ruleHashToExclusions.TryGetValue((ushort)ruleIndex, out exList))
+                if (!ruleIndexToExclusions.TryGetValue((ushort)ruleIndex, out exList))
                 {
                     exList = new List<RuleExclusion>();
-                    ruleHashToExclusions.Add((ushort)ruleIndex, exList);
+                    ruleIndexToExclusions.Add((ushort)ruleIndex, exList);
                 }
                 exList.Add(e);
             }
             Dictionary<RuleExclusion, int> exclusionToNum = new Dictionary<RuleExclusion, int>(new SyleliaHelper.ReferenceEqualityComparer<RuleExclusion>());
-            ConvertToKdfCallback<RuleExclusion, TKDEspaAusnahme> cb = delegate(RuleExclusion _ex, ushort _key)
+            ConvertToKdfCallback<RuleExclusion, TKDEspaAusnahme> exclusionCallback = delegate(RuleExclusion _ex, ushort _key)
             {
             	return exclusionToKdf(_ex, _key);
             };
-            fillFromMap(m_kdfExclusions, ruleHashToExclusions, exclusionToNum, cb);
+            fillFromMap(m_kdfExclusions, ruleIndexToExclusions, exclusionToNum, exclusionCallback);
 
             Dictionary<PagerGroup, int> pagerGroupToNum = new Dictionary<PagerGroup, int>(new SyleliaHelper.ReferenceEqualityComparer<PagerGroup>());
             ruleNum = 1;
@@ -580,11 +580,11 @@ namespace IntelHexComm.KdfInterpreter
                     pagerRelations.Add(ruleRelationToKdf(ruleIndex, groupIndex, true));
                 }
             }
-            ConvertToKdfCallback<TKDPagerRelation, TKDPagerRelation> cb2 = delegate(TKDPagerRelation _rel, ushort _key)
+            ConvertToKdfCallback<TKDPagerRelation, TKDPagerRelation> pagerRelationCallback = delegate(TKDPagerRelation _rel, ushort _key)
             {
                 return _rel;
             };
-            fillFromMap(m_kdfRuleToPager, ruleToPager, null, cb2);
+            fillFromMap(m_kdfRuleToPager, ruleToPager, null, pagerRelationCallback);
 
             SortedDictionary<ushort, List<TKDPagerRelation>> exclusionToPager = new SortedDictionary<ushort, List<TKDPagerRelation>>();
             foreach (RuleExclusion e in m_exclusionList)
@@ -621,7 +621,7 @@ namespace IntelHexComm.KdfInterpreter
                     pagerRelations.Add(exclusionRelationToKdf(exclusionIndex, groupIndex, true));
                 }
             }
-            fillFromMap(m_kdfExclusionToPager, exclusionToPager, null, cb2);
+            fillFromMap(m_kdfExclusionToPager, exclusionToPager, null, pagerRelationCallback);
 
             SortedDictionary<ushort, List<TKDPagerGrpZuPager>> pagerGroupToPager = new SortedDictionary<ushort, List<TKDPagerGrpZuPager>>();
             foreach (PagerGroup g in m_pagerGroupList)
@@ -642,11 +642,11 @@ namespace IntelHexComm.KdfInterpreter
                     relations.Add(pagerGroupRelationToKdf(groupIndex, pagerIndex));
                 }
             }
-            ConvertToKdfCallback<TKDPagerGrpZuPager, TKDPagerGrpZuPager> cb3 = delegate(TKDPagerGrpZuPager _rel, ushort _key)
+            ConvertToKdfCallback<TKDPagerGrpZuPager, TKDPagerGrpZuPager> pagerGroupRelationCallback = delegate(TKDPagerGrpZuPager _rel, ushort _key)
             {
                 return _rel;
             };
-            fillFromMap(m_kdfPagerGroupToPager, pagerGroupToPager, null, cb3);
+            fillFromMap(m_kdfPagerGroupToPager, pagerGroupToPager, null, pagerGroupRelationCallback);
 
             EspaConfigToKdf();
 
@@ -969,10 +969,10 @@ namespace IntelHexComm.KdfInterpreter
                 {
                     if (_numMap != null)
                         _numMap.Add(p, elementNum);
-                    KdfElem m2k = _convertFunc(p, kvp.Key);
-                    m2k.SetNummer((ushort)elementNum);
-                    m2k.SetChecksum(KdfHelper.CalcChecksum(m2k));
-                    _listToFill.Add(m2k);
+                    KdfElem kdfElem = _convertFunc(p, kvp.Key);
+                    kdfElem.SetNummer((ushort)elementNum);
+                    kdfElem.SetChecksum(KdfHelper.CalcChecksum(kdfElem));
+                    _listToFill.Add(kdfElem);
                     elementNum++;
                 }
             }
