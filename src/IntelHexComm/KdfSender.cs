@@ -40,7 +40,7 @@ namespace IntelHexComm
 
             // get ptr list
             FireTransferProgress(0, EspaProgWin.MainWindow._Text("Lese Pointerliste..."));
-            IntelHexComm.Structures.PointerList ptrList;
+            PointerList ptrList;
             if (!th.ReadPtrList(out ptrList))
             {
                 FireTransferFailed(EspaProgWin.MainWindow._Text("Fehler beim Lesen der Pointerliste!"));
@@ -48,7 +48,7 @@ namespace IntelHexComm
             }
 
             int kdMaxLen = 0;
-            if (ptrList.KDMaxLenType == 1)
+            if (ptrList.KDMaxLenType == (byte)KDFMaxLenType.KByte)
                 kdMaxLen = ptrList.KDMaxLen * 1024;
             else
                 kdMaxLen = ptrList.KDMaxLen;

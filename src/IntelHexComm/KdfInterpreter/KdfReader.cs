@@ -82,8 +82,8 @@ namespace IntelHexComm.KdfInterpreter
 
 		public bool ReadKdf(byte[] _kdf)
 		{
-			foreach (IList df in m_allObjectLists)
-				df.Clear();
+			foreach (IList list in m_allObjectLists)
+				list.Clear();
 
 			List<datafield> datafields = checkKdf(ref _kdf);
 			if (datafields == null)
@@ -334,7 +334,7 @@ namespace IntelHexComm.KdfInterpreter
 			{
 				if (Convert.ToChar(df.Ident) == 'K')
 				{
-					if (df.Len < 1007)
+					if (df.Len < SIZEOF_ESPAKONFIG_UPC_PROTOCOLS)
 					{
 						if (m_deviceType == HardwareType.HW_UNKNOWN) //change only if not a known device
 							m_deviceType = HardwareType.HW_ADP_ESPA; //Club ADP mit espa module
@@ -501,7 +501,7 @@ namespace IntelHexComm.KdfInterpreter
 			// old "fei_xvs 07.07.06" bit, now always on
 			_espaConfig.ShowEventDescriptionText = true;
 
-			_espaConfig.LeadingZeros = ((int)tkdAllgemein.DisplayProtokollOption & 8) != 0;
+			_espaConfig.LeadingZeros = (tkdAllgemein.DisplayProtokollOption & DPO_VORNULLEN_ANZEIGEN) != 0;
 			if (Enum.IsDefined(typeof(Sonderversion), tkdAllgemein.Sys[10]))
 				_espaConfig.Sonderversion = (Sonderversion)tkdAllgemein.Sys[10];
 			_espaConfig.SMSConfig.SuppressGsmFaultMessage = ((tkdAllgemein.ExtendWord & 8) != 0);
@@ -637,7 +637,7 @@ namespace IntelHexComm.KdfInterpreter
 
 			//K from firmware version line 4
 
-			if (_field.Len >= 139)
+			if (_field.Len >= SIZEOF_ESPAKONFIG_MIT_TEXTRULE)
 			{
 				_espaConfig.DefaultTextRule = getString<ushort>(tkdEspaKonfig.OriginalTextRule);
 				_espaConfig.EspaComTimeout = tkdEspaKonfig.ComTimeout > 0 ? tkdEspaKonfig.ComTimeout : 120000;
@@ -647,11 +647,11 @@ namespace IntelHexComm.KdfInterpreter
 				//conversion of old encoded data
 				_espaConfig.DefaultTextRule =
 					string.Format("{0}{1}{2}",
-					(((_espaConfig.Flags & 1) != 0) ? "" : "[C] "),
-					(((_espaConfig.Flags & 2) != 0) ? "" : "[O] "),
+					(((_espaConfig.Flags & ESPAKONFIG_OHNE_CODE) != 0) ? "" : "[C] "),
+					(((_espaConfig.Flags & ESPAKONFIG_OHNE_GRPMLD) != 0) ? "" : "[O] "),
 					"[E]");
 			}
-			if (_field.Len >= 141)
+			if (_field.Len >= SIZEOF_ESPAKONFIG_MIT_TIMEZONE)
 			{
 				_espaConfig.Timezone = tkdEspaKonfig.Timezone;
 				_espaConfig.AutoDST = tkdEspaKonfig.AutoDST != 0;
@@ -672,7 +672,7 @@ namespace IntelHexComm.KdfInterpreter
 
 			_espaPortConfig.PortAdress = tkdEspaKonfig.EigenAdr;
 
-			if (_field.Len >= 1007) //K from firmware Version line 14
+			if (_field.Len >= SIZEOF_ESPAKONFIG_UPC_PROTOCOLS) //K from firmware Version line 14
 			{
 				_espaConfig.OutputProtocolCode = tkdEspaKonfig.Protocol;
 				_espaConfig.ClientIPConfig.StaticIP = tkdEspaKonfig.StaticIP;
@@ -711,16 +711,16 @@ namespace IntelHexComm.KdfInterpreter
 				//End 14
 			}
 			//K from firmware Version line 18
-			if (_field.Len >= 1011)
+			if (_field.Len >= SIZEOF_ESPAKONFIG_REFRESH_TIME)
 				_espaConfig.RefreshEventTime = tkdEspaKonfig.RefreshEventTime;
 
-			if (_field.Len >= 1077)
+			if (_field.Len >= SIZEOF_ESPAKONFIG_APPEARANCE_TEXT)
 			{
 				_espaConfig.AppearanceText = getString<ushort>(tkdEspaKonfig.OriginalAppearanceText);
 				_espaConfig.DisappearanceText = getString<ushort>(tkdEspaKonfig.OriginalDisappearanceText);
 			}
 
-			if (_field.Len >= 1242)
+			if (_field.Len >= SIZEOF_ESPAKONFIG_ESPA_X)
 			{
 				_espaConfig.EspaXConfig.Address = getString<byte>(tkdEspaKonfig.EspaXAddress);
 				_espaConfig.EspaXConfig.Port = tkdEspaKonfig.EspaXPort;
@@ -731,7 +731,7 @@ namespace IntelHexComm.KdfInterpreter
 			if (this.m_deviceType == HardwareType.HW_ADP_ESPA)
 			{
 				//for adp espa6, the protocol config is not read from the KDF K record but set by extended field!
-				_espaConfig.OutputProtocolCode = 1;
+				_espaConfig.OutputProtocolCode = SIOPROT_ESPA;
 			}
 
 			return true;
@@ -787,10 +787,10 @@ namespace IntelHexComm.KdfInterpreter
 
 			switch (info.EventArt)
 			{
-				case 0:
+				case EVENTART_KOMMEND:
 					rule.RuleType = RuleTypes.In;
 					break;
-				case 1:
+				case EVENTART_GEHEND:
 					rule.RuleType = RuleTypes.Out;
 					break;
 				default:
@@ -864,14 +864,14 @@ namespace IntelHexComm.KdfInterpreter
 				if (rel.PagerIstGrp != 0)
 				{
 					PagerGroup pagerGrp;
-					if (!_pagerGrpNumberMap.TryGetValue((int)rel.Pager, out pagerGrp))
+					if (!_pagerGrpNumberMap.TryGetValue(rel.Pager, out pagerGrp))
 						return false;
 					rule.TargetPagerGroupList.Add(pagerGrp);
 				}
 				else
 				{
 					Pager pager;
-					if (!_pagerNumberMap.TryGetValue((int)rel.Pager, out pager))
+					if (!_pagerNumberMap.TryGetValue(rel.Pager, out pager))
 						return false;
 					rule.TargetPagerList.Add(pager);
 				}
@@ -885,11 +885,11 @@ namespace IntelHexComm.KdfInterpreter
 			foreach (TKDPagerGrpZuPager rel in KdfHelper.GetRecords<TKDPagerGrpZuPager>(_kdf, _field))
 			{
 				PagerGroup pagerGrp;
-				if (!_pagerGrpNumberMap.TryGetValue((int)rel.PagerGruppe, out pagerGrp))
+				if (!_pagerGrpNumberMap.TryGetValue(rel.PagerGruppe, out pagerGrp))
 					return false;
 
 				Pager pager;
-				if (!_pagerNumberMap.TryGetValue((int)rel.Pager, out pager))
+				if (!_pagerNumberMap.TryGetValue(rel.Pager, out pager))
 					return false;
 
 				pagerGrp.Pagers.Add(pager);
@@ -916,10 +916,10 @@ namespace IntelHexComm.KdfInterpreter
 			foreach (TKDTriggerRelation rel in KdfHelper.GetRecords<TKDTriggerRelation>(_kdf, _field))
 			{
 				T rule;
-				if (!_ruleNumberMap.TryGetValue((int)rel.RegelIndex, out rule))
+				if (!_ruleNumberMap.TryGetValue(rel.RegelIndex, out rule))
 					return false;
 				TextTrigger trigger;
-				if (!_triggerNumberMap.TryGetValue((int)rel.TriggerIndex, out trigger))
+				if (!_triggerNumberMap.TryGetValue(rel.TriggerIndex, out trigger))
 					return false;
 
 				List<TextTrigger> triggerList;
@@ -938,11 +938,11 @@ namespace IntelHexComm.KdfInterpreter
 				T rule = rule2trigger.Key;
 				List<TextTrigger> triggerList = rule2trigger.Value;
 
-				int num = 1;
+				int triggerNo = 1;
 				//get the first two triggers
 				foreach (TextTrigger trigger in triggerList)
 				{
-					if (num == 1)
+					if (triggerNo == 1)
 					{
 						rule.TextTrigger1SearchString = trigger.TriggerText;
 						rule.TextTrigger1Option = trigger.Option;
@@ -957,7 +957,7 @@ namespace IntelHexComm.KdfInterpreter
 							rule.TextTrigger2Option = (byte)TriggerOption.TO_DISAPPEARANCE;
 						break;
 					}
-					num++;
+					triggerNo++;
 				}
 			}
 
@@ -966,9 +966,9 @@ namespace IntelHexComm.KdfInterpreter
 
 		private bool readUnicodeConvert(byte[] _kdf, datafield _field, List<CharacterConversion> _list)
 		{
-			foreach (TKDUnicodeKonvert display in KdfHelper.GetRecords<TKDUnicodeKonvert>(_kdf, _field))
+			foreach (TKDUnicodeKonvert kdfKonv in KdfHelper.GetRecords<TKDUnicodeKonvert>(_kdf, _field))
 			{
-				CharacterConversion conv = new CharacterConversion((char)display.Unicode, display.AsciiCode);
+				CharacterConversion conv = new CharacterConversion((char)kdfKonv.Unicode, kdfKonv.AsciiCode);
 				_list.Add(conv);
 			}
 			return true;
@@ -1119,9 +1119,8 @@ namespace IntelHexComm.KdfInterpreter
 						if (df.Len != Utils.size_of<IntelHexComm.Structures.Kdf_1_0.TKDEspaRegel>.Size)
 							return false;
 						df_copy.Len = (ushort)Utils.size_of<TKDEspaRegel>.Size;
-						foreach (IntelHexComm.Structures.Kdf_1_0.TKDEspaRegel rule in KdfHelper.GetRecords<IntelHexComm.Structures.Kdf_1_0.TKDEspaRegel>(_kdf, df))
+						foreach (IntelHexComm.Structures.Kdf_1_0.TKDEspaRegel old in KdfHelper.GetRecords<IntelHexComm.Structures.Kdf_1_0.TKDEspaRegel>(_kdf, df))
 						{
-							IntelHexComm.Structures.Kdf_1_0.TKDEspaRegel old = rule;
 							TKDEspaRegel kdfRule = Utils.create_struct<TKDEspaRegel>();
 
 							kdfRule.Ident = old.Ident;
@@ -1155,9 +1154,8 @@ namespace IntelHexComm.KdfInterpreter
 						if (df.Len != Utils.size_of<IntelHexComm.Structures.Kdf_1_0.TKDEspaAusnahme>.Size)
 							return false;
 						df_copy.Len = (ushort)Utils.size_of<TKDEspaAusnahme>.Size;
-						foreach (IntelHexComm.Structures.Kdf_1_0.TKDEspaAusnahme re in KdfHelper.GetRecords<IntelHexComm.Structures.Kdf_1_0.TKDEspaAusnahme>(_kdf, df))
+						foreach (IntelHexComm.Structures.Kdf_1_0.TKDEspaAusnahme old in KdfHelper.GetRecords<IntelHexComm.Structures.Kdf_1_0.TKDEspaAusnahme>(_kdf, df))
 						{
-							IntelHexComm.Structures.Kdf_1_0.TKDEspaAusnahme old = re;
 							TKDEspaAusnahme kdfRe = Utils.create_struct<TKDEspaAusnahme>();
 
 							kdfRe.Ident = old.Ident;
