@@ -73,23 +73,23 @@ namespace EspaProgWin.Protocol
         {
             System.Collections.Generic.List<DeviceType> supportedTypes = base.GetSupportedDeviceTypes();
 
-            supportedTypes.Add((DeviceType)233);
-            supportedTypes.Add((DeviceType)254);
-            supportedTypes.Add((DeviceType)250);
-            supportedTypes.Add((DeviceType)212);
-            supportedTypes.Add((DeviceType)211);
-            supportedTypes.Add((DeviceType)242);
-            supportedTypes.Add((DeviceType)253);
-            supportedTypes.Add((DeviceType)213);
-            supportedTypes.Add((DeviceType)247);
-            supportedTypes.Add((DeviceType)243);
-            supportedTypes.Add((DeviceType)214);
-            supportedTypes.Add((DeviceType)252);
-            supportedTypes.Add((DeviceType)251);
-            supportedTypes.Add((DeviceType)234);
-            supportedTypes.Add((DeviceType)240);
-            supportedTypes.Add((DeviceType)249);
-            supportedTypes.Add((DeviceType)222);
+            supportedTypes.Add(DeviceType.DEV_LOESCH);
+            supportedTypes.Add(DeviceType.DEV_UE);
+            supportedTypes.Add(DeviceType.DEV_NETZ);
+            supportedTypes.Add(DeviceType.DEV_TUER);
+            supportedTypes.Add(DeviceType.DEV_USER);
+            supportedTypes.Add(DeviceType.DEV_AE);
+            supportedTypes.Add(DeviceType.DEV_AK);
+            supportedTypes.Add(DeviceType.DEV_LB);
+            supportedTypes.Add(DeviceType.DEV_SYS);
+            supportedTypes.Add(DeviceType.DEV_OUT);
+            supportedTypes.Add(DeviceType.DEV_LPT);
+            supportedTypes.Add(DeviceType.DEV_LOOP);
+            supportedTypes.Add(DeviceType.DEV_EARTH);
+            supportedTypes.Add(DeviceType.DEV_BFST);
+            supportedTypes.Add(DeviceType.DEV_FSD);
+            supportedTypes.Add(DeviceType.DEV_AKKU);
+            supportedTypes.Add(DeviceType.DEV_FSE);
 
             return supportedTypes;
         }
