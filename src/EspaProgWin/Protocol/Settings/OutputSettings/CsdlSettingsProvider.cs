@@ -12,7 +12,7 @@ namespace EspaProgWin.Protocol.Settings.OutputSettings
             return new List<OutputSettingsDefinition>(
                 new[]
                 {
-                    new OutputSettingsDefinition((SettingsId)15,
+                    new OutputSettingsDefinition(SettingsId.OUTPUTSETTINGS_CSDL_ALARMTYPE,
                                                     (string)(multiLanguage._Text)"Alarm type",
                                                     OutputSettingsDefinition.DefinitionType.Number,
                                                     "1",

@@ -12,7 +12,7 @@ namespace EspaProgWin.Protocol.Settings.OutputSettings
             return new List<OutputSettingsDefinition>(
                 new[]
                 {
-                    new OutputSettingsDefinition((SettingsId)6,
+                    new OutputSettingsDefinition(SettingsId.OUTPUTSETTINGS_MAIL_SUBJECT_RULE,
                                                   (string)(multiLanguage._Text)"Mail Subject",
                                                   OutputSettingsDefinition.DefinitionType.Textline,
                                                   "",
