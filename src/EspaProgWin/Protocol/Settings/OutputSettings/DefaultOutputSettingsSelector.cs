@@ -1,3 +1,5 @@
+using EspaProgWin.DataClasses;
+
 namespace EspaProgWin.Protocol.Settings.OutputSettings
 {
     public class DefaultOutputSettingsSelector : IOutputSettingsSelector
@@ -6,25 +8,25 @@ namespace EspaProgWin.Protocol.Settings.OutputSettings
         {
             switch (_outputProtocol)
             {
-                case 1:
+                case ProtocolVersion.Version444:
                     return new EspaSettingsProvider();
 
-                case 10:
+                case ProtocolVersion.Version_CSDL:
                     return new CsdlSettingsProvider();
 
-                case 12:
+                case ProtocolVersion.Version_SMS:
                     return new SmsSettingsProvider();
 
-                case 13:
+                case ProtocolVersion.Version_MAIL:
                     return new MailSettingsProvider();
 
-                case 6:
+                case ProtocolVersion.Version_ESPAX:
                     return new EspaXSettingsProvider();
 
-                case 11:
+                case ProtocolVersion.Version_MODEM:
                     return new ModemPrinterSettingsProvider();
 
-                case 14:
+                case ProtocolVersion.Version_SOS_Access_II:
                     return new SosAccessSettingsProvider();
 
                 default:
