@@ -37,7 +37,7 @@ namespace EspaProgWin.DataClasses
         }
 
         public SysText()
-            : this( (EventCodes)255, "")
+            : this( EventCodes.Kein_Ereignis, "")
         {
         }
 
