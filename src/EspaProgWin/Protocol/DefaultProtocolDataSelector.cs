@@ -71,7 +71,7 @@ namespace EspaProgWin.Protocol
 
         public ProtocolTypes ProtocolType
         {
-            get { return (ProtocolTypes)(m_protocolInfo != null ? m_protocolInfo.ProtocolType : 0); }
+            get { return m_protocolInfo != null ? m_protocolInfo.ProtocolType : ProtocolTypes.None; }
         }
 
         public byte ProtocolNumber
