@@ -14,7 +14,7 @@ namespace EspaProgWin.Protocol
         {
             TKDAllgemein allgemein = Utils.buffer_to_struct<TKDAllgemein>(base.GetTkdAllgemein());
 
-            allgemein.Protocol = (byte)')';
+            allgemein.Protocol = 41;
             allgemein.SIObaud = 57600;
             allgemein.SIOparity = (byte)'n';
             allgemein.IMTAddress = 1;
