@@ -12,7 +12,7 @@ namespace EspaProgWin.DataClasses
                 if (e == EventCodes.Alle_Ereignisse || e == EventCodes.Kein_Ereignis)
                     continue;
 
-                AddTypeMapping((string)(EspaProgWin.multiLanguage._Text)("#CodeText" + e.ToString()), e);
+                AddTypeMapping((EspaProgWin.multiLanguage._Text)("#CodeText" + e.ToString()), e);
             }
         }
         

@@ -99,11 +99,11 @@ namespace EspaProgWin.Protocol
         public override System.Collections.Generic.List<EspaProgWin.Protocol.Settings.InputSettings.InputSettingsDefinition> GetSupportedInputSettings()
         {
             System.Collections.Generic.List<EspaProgWin.Protocol.Settings.InputSettings.InputSettingsDefinition> supported = base.GetSupportedInputSettings();
-            supported.Add(EspaProgWin.Protocol.Settings.InputSettings.InputSettingsFactory.CreateDummyBitSetting(2, 1, (string)(global::EspaProgWin.multiLanguage._Text)"SettingNoTextRequest", ""));
-            supported.Add(EspaProgWin.Protocol.Settings.InputSettings.InputSettingsFactory.CreateDummyValueSetting(3, (string)(global::EspaProgWin.multiLanguage._Text)"SettingAlternativeCodeTable", ""));
-            supported.Add(EspaProgWin.Protocol.Settings.InputSettings.InputSettingsFactory.CreateSioProtChkSetting((string)(global::EspaProgWin.multiLanguage._Text)"SettingComTimeout", ""));
+            supported.Add(EspaProgWin.Protocol.Settings.InputSettings.InputSettingsFactory.CreateDummyBitSetting(2, 1, (multiLanguage._Text)"SettingNoTextRequest", ""));
+            supported.Add(EspaProgWin.Protocol.Settings.InputSettings.InputSettingsFactory.CreateDummyValueSetting(3, (multiLanguage._Text)"SettingAlternativeCodeTable", ""));
+            supported.Add(EspaProgWin.Protocol.Settings.InputSettings.InputSettingsFactory.CreateSioProtChkSetting((multiLanguage._Text)"SettingComTimeout", ""));
             // custom setting: use dummy[4] local as sync timeout
-            supported.Add(EspaProgWin.Protocol.Settings.InputSettings.InputSettingsFactory.CreateDummyValueSetting(4, (string)(global::EspaProgWin.multiLanguage._Text)"SettingSyncTimeout", ""));
+            supported.Add(EspaProgWin.Protocol.Settings.InputSettings.InputSettingsFactory.CreateDummyValueSetting(4, (multiLanguage._Text)"SettingSyncTimeout", ""));
             return supported;
         }
     }

@@ -95,8 +95,8 @@ namespace EspaProgWin.Protocol
         public override List<EspaProgWin.Protocol.Settings.InputSettings.InputSettingsDefinition> GetSupportedInputSettings()
         {
             List<EspaProgWin.Protocol.Settings.InputSettings.InputSettingsDefinition> supported = base.GetSupportedInputSettings();
-            supported.Add(EspaProgWin.Protocol.Settings.InputSettings.InputSettingsFactory.CreateOptionFlagsSetting(8, (string)(global::EspaProgWin.multiLanguage._Text)"SettingUseLongIdent", ""));
-            supported.Add(EspaProgWin.Protocol.Settings.InputSettings.InputSettingsFactory.CreateDummyBitSetting(3, 1, (string)(global::EspaProgWin.multiLanguage._Text)"SettingIgnorePanelNo", "HintIgnorePanelNo"));
+            supported.Add(EspaProgWin.Protocol.Settings.InputSettings.InputSettingsFactory.CreateOptionFlagsSetting(8, (multiLanguage._Text)"SettingUseLongIdent", ""));
+            supported.Add(EspaProgWin.Protocol.Settings.InputSettings.InputSettingsFactory.CreateDummyBitSetting(3, 1, (multiLanguage._Text)"SettingIgnorePanelNo", "HintIgnorePanelNo"));
             return supported;
         }
         

@@ -83,35 +83,35 @@ namespace EspaProgWin.Protocol
 
             inputSettings.Add(
                 Settings.InputSettings.InputSettingsFactory.CreateLkgdispSetting(32u,
-                                                                      (string)(multiLanguage._Text)"SettingShowPlannumber",
+                                                                      (multiLanguage._Text)"SettingShowPlannumber",
                                                                       "")
             );
 
             inputSettings.Add(
                 Settings.InputSettings.InputSettingsFactory.CreateDummyBitSetting(3,
                                                                       2u,
-                                                                      (string)(multiLanguage._Text)"SettingRegisterAsFatDe",
+                                                                      (multiLanguage._Text)"SettingRegisterAsFatDe",
                                                                       "")
             );
 
             inputSettings.Add(
                 Settings.InputSettings.InputSettingsFactory.CreateDummyBitSetting(3,
                                                                       8u,
-                                                                      (string)(multiLanguage._Text)"SettingExtingPreAlarm",
+                                                                      (multiLanguage._Text)"SettingExtingPreAlarm",
                                                                       "")
             );
 
             inputSettings.Add(
                 Settings.InputSettings.InputSettingsFactory.CreateDummyBitSetting(3,
                                                                       16u,
-                                                                      (string)(multiLanguage._Text)"SettingFirstAlarmSupport",
+                                                                      (multiLanguage._Text)"SettingFirstAlarmSupport",
                                                                       "")
             );
 
             inputSettings.Add(
                 Settings.InputSettings.InputSettingsFactory.CreateDummyBitSetting(4,
                                                                       2u,
-                                                                      (string)(multiLanguage._Text)"SettingMp3BehaviorForRtOff",
+                                                                      (multiLanguage._Text)"SettingMp3BehaviorForRtOff",
                                                                       "")
             );
 

@@ -13,10 +13,10 @@ namespace EspaProgWin.Protocol.Settings.OutputSettings
                 new[]
                 {
                     new OutputSettingsDefinition(SettingsId.OUTPUTSETTINGS_CSDL_ALARMTYPE,
-                                                    (string)(multiLanguage._Text)"Alarm type",
+                                                    (multiLanguage._Text)"Alarm type",
                                                     OutputSettingsDefinition.DefinitionType.Number,
                                                     "1",
-                                                    (string)(multiLanguage._Text)"The CSDL Alarm type for this message",
+                                                    (multiLanguage._Text)"The CSDL Alarm type for this message",
                                                     new List<string>(new[] { "0", "99" })
                                         ),
                 }

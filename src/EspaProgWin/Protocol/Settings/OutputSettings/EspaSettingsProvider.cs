@@ -13,27 +13,27 @@ namespace EspaProgWin.Protocol.Settings.OutputSettings
                 new[]
                 {
                     new OutputSettingsDefinition(SettingsId.OUTPUTSETTINGS_ESPA_BEEPCODE,
-                                                 (string)(multiLanguage._Text)"ESPA Beep code",
+                                                 (multiLanguage._Text)"ESPA Beep code",
                                                  OutputSettingsDefinition.DefinitionType.Selection,
-                                                 "Auto", (string)(multiLanguage._Text)"The field [3] in the ESPA message",
+                                                 "Auto", (multiLanguage._Text)"The field [3] in the ESPA message",
                                                  new List<string>(new[] { "Auto", "1", "2", "3", "4", "5", "6", "7", "8", "9", "0 (" + (string)(multiLanguage._Text)"Reserviert" + ")" })
                                     ),
                     new OutputSettingsDefinition(SettingsId.OUTPUTSETTINGS_ESPA_CALLTYPE,
-                                                 (string)(multiLanguage._Text)"ESPA Call type",
+                                                 (multiLanguage._Text)"ESPA Call type",
                                                  OutputSettingsDefinition.DefinitionType.Selection,
-                                                 "Auto", (string)(multiLanguage._Text)"The field [4] in the ESPA message",
+                                                 "Auto", (multiLanguage._Text)"The field [4] in the ESPA message",
                                                  new List<string>(new[] { "Auto", "1", "2", "3", "4", "5", "6", "7", "8", "9", "0 (" + (string)(multiLanguage._Text)"Reserviert" + ")" })
                                     ),
                     new OutputSettingsDefinition(SettingsId.OUTPUTSETTINGS_ESPA_TXCOUNT,
-                                                 (string)(multiLanguage._Text)"ESPA TX count",
+                                                 (multiLanguage._Text)"ESPA TX count",
                                                  OutputSettingsDefinition.DefinitionType.Selection,
-                                                 "Auto", (string)(multiLanguage._Text)"The field [5] in the ESPA message",
+                                                 "Auto", (multiLanguage._Text)"The field [5] in the ESPA message",
                                                  new List<string>(new[] { "Auto", "1", "2", "3", "4", "5", "6", "7", "8", "9", "0 (" + (string)(multiLanguage._Text)"Reserviert" + ")" })
                                     ),
                     new OutputSettingsDefinition(SettingsId.OUTPUTSETTINGS_ESPA_PRIORITY,
-                                                 (string)(multiLanguage._Text)"ESPA Priority",
+                                                 (multiLanguage._Text)"ESPA Priority",
                                                  OutputSettingsDefinition.DefinitionType.Selection,
-                                                 "Auto", (string)(multiLanguage._Text)"The field [6] in the ESPA message",
+                                                 "Auto", (multiLanguage._Text)"The field [6] in the ESPA message",
                                                  new List<string>(new[] { "Auto", "1", "2", "3", "4", "5", "6", "7", "8", "9", "0 (" + (string)(multiLanguage._Text)"Reserviert" + ")" })
                                     ),
                 }

@@ -13,44 +13,44 @@ namespace EspaProgWin.Protocol.Settings.OutputSettings
                 new[]
                 {
                     new OutputSettingsDefinition(SettingsId.OUTPUTSETTINGS_ESPAX_SIGNAL,
-                                                  (string)(multiLanguage._Text)"ESPA-X Signal",
+                                                  (multiLanguage._Text)"ESPA-X Signal",
                                                   OutputSettingsDefinition.DefinitionType.Selection,
-                                                  "1 (Standard)", (string)(multiLanguage._Text)"The ESPA-X call signal used for this message (<CP-SIGNAL>)",
+                                                  "1 (Standard)", (multiLanguage._Text)"The ESPA-X call signal used for this message (<CP-SIGNAL>)",
                                                   new List<string>(new[] { "1 (Standard)", "2 (Urgent)", "3 (Emergency)", "4 (Special)" })
                                      ),
                     new OutputSettingsDefinition(SettingsId.OUTPUTSETTINGS_ESPAX_PRIORITY,
-                                                  (string)(multiLanguage._Text)"ESPA-X Priority",
+                                                  (multiLanguage._Text)"ESPA-X Priority",
                                                   OutputSettingsDefinition.DefinitionType.Selection,
-                                                  "1 (Emergency)", (string)(multiLanguage._Text)"The ESPA-X priority used for this message (<CP-PRIO>)",
+                                                  "1 (Emergency)", (multiLanguage._Text)"The ESPA-X priority used for this message (<CP-PRIO>)",
                                                   new List<string>(new[] { "1 (Emergency)", "2 (High)", "3 (Medium)", "4 (Standard)", "5 (Low)" })
                                      ),
                     new OutputSettingsDefinition(SettingsId.OUTPUTSETTINGS_ESPAX_ATTEMPTS,
-                                                  (string)(multiLanguage._Text)"ESPA-X Attempts",
+                                                  (multiLanguage._Text)"ESPA-X Attempts",
                                                   OutputSettingsDefinition.DefinitionType.Number,
-                                                  "1", (string)(multiLanguage._Text)"The Number of transmission attempts (<CP-ATTEMPTS>)"
+                                                  "1", (multiLanguage._Text)"The Number of transmission attempts (<CP-ATTEMPTS>)"
                                      ),
                     new OutputSettingsDefinition(SettingsId.OUTPUTSETTINGS_ESPAX_CALLINGNO,
-                                                  (string)(multiLanguage._Text)"ESPA-X Calling number",
+                                                  (multiLanguage._Text)"ESPA-X Calling number",
                                                   OutputSettingsDefinition.DefinitionType.Textline,
-                                                  "", (string)(multiLanguage._Text)"The sender number (<CP-CALLINGNO>)",
+                                                  "", (multiLanguage._Text)"The sender number (<CP-CALLINGNO>)",
                                                   new List<string>(new[] { "16" })
                                      ),
                     new OutputSettingsDefinition(SettingsId.OUTPUTSETTINGS_ESPAX_CALLINGNAME,
-                                                  (string)(multiLanguage._Text)"ESPA-X Calling name",
+                                                  (multiLanguage._Text)"ESPA-X Calling name",
                                                   OutputSettingsDefinition.DefinitionType.Textline,
-                                                  "Brandmelderzentrale", (string)(multiLanguage._Text)"The sender name (<CP-CALLINGNAME>)",
+                                                  "Brandmelderzentrale", (multiLanguage._Text)"The sender name (<CP-CALLINGNAME>)",
                                                   new List<string>(new[] { "24" })
                                      ),
                     new OutputSettingsDefinition(SettingsId.OUTPUTSETTINGS_ESPAX_WARD,
-                                                  (string)(multiLanguage._Text)"ESPA-X Ward",
+                                                  (multiLanguage._Text)"ESPA-X Ward",
                                                   OutputSettingsDefinition.DefinitionType.Selection,
-                                                  "0 (None)", (string)(multiLanguage._Text)"The ward number (<CP-WARD>)",
+                                                  "0 (None)", (multiLanguage._Text)"The ward number (<CP-WARD>)",
                                                   new List<string>(new[] { "0 (None)", "1 (Zone)", "2 (Detector)" })
                                      ),
                     new OutputSettingsDefinition(SettingsId.OUTPUTSETTINGS_ESPAX_BED,
-                                                  (string)(multiLanguage._Text)"ESPA-X Bed",
+                                                  (multiLanguage._Text)"ESPA-X Bed",
                                                   OutputSettingsDefinition.DefinitionType.Selection,
-                                                  "0 (None)", (string)(multiLanguage._Text)"The bed number (<CP-BED>)",
+                                                  "0 (None)", (multiLanguage._Text)"The bed number (<CP-BED>)",
                                                   new List<string>(new[] { "0 (None)", "1 (Zone)", "2 (Detector)" })
                                      ),
                 }

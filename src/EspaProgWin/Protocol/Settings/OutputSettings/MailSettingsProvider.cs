@@ -13,10 +13,10 @@ namespace EspaProgWin.Protocol.Settings.OutputSettings
                 new[]
                 {
                     new OutputSettingsDefinition(SettingsId.OUTPUTSETTINGS_MAIL_SUBJECT_RULE,
-                                                  (string)(multiLanguage._Text)"Mail Subject",
+                                                  (multiLanguage._Text)"Mail Subject",
                                                   OutputSettingsDefinition.DefinitionType.Textline,
                                                   "",
-                                                  (string)(multiLanguage._Text)"A Textrule for the email subject"
+                                                  (multiLanguage._Text)"A Textrule for the email subject"
                                      ),
                 }
             );

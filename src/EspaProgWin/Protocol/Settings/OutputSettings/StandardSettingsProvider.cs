@@ -21,22 +21,22 @@ namespace EspaProgWin.Protocol.Settings.OutputSettings
                         (string)(multiLanguage._Text)"Meldetext" + " " + (string)(multiLanguage._Text)"Standard Text überschreiben", 
                         OutputSettingsDefinition.DefinitionType.Textrule,
                         "",
-                        (string)(multiLanguage._Text)"A Textrule for the message body"),
+                        (multiLanguage._Text)"A Textrule for the message body"),
 
                     new OutputSettingsDefinition(
                         SettingsId.OUTPUTSETTINGS_APPEARANCE_TEXT, 
-                        (string)(multiLanguage._Text)"Kennzeichen Kommend-Ereignis", 
+                        (multiLanguage._Text)"Kennzeichen Kommend-Ereignis", 
                         OutputSettingsDefinition.DefinitionType.Textline,
                         "",
-                        (string)(multiLanguage._Text)"Kennzeichen für das Auftreten (Kommen) oder Verschwinden (Gehen) des Ereignisses.",
+                        (multiLanguage._Text)"Kennzeichen für das Auftreten (Kommen) oder Verschwinden (Gehen) des Ereignisses.",
                         new List<string>(new string[] { "10" })), 
 
                     new OutputSettingsDefinition(
                         SettingsId.OUTPUTSETTINGS_DISAPPEARANCE_TEXT, 
-                        (string)(multiLanguage._Text)"Kennzeichen Gehend-Ereignis", 
+                        (multiLanguage._Text)"Kennzeichen Gehend-Ereignis", 
                         OutputSettingsDefinition.DefinitionType.Textline,
                         "",
-                        (string)(multiLanguage._Text)"Kennzeichen für das Auftreten (Kommen) oder Verschwinden (Gehen) des Ereignisses.",
+                        (multiLanguage._Text)"Kennzeichen für das Auftreten (Kommen) oder Verschwinden (Gehen) des Ereignisses.",
                         new List<string>(new string[] { "10" }))
                 });
 
