@@ -12,11 +12,11 @@ namespace EspaProgWin.Protocol.Settings.OutputSettings
             return new List<OutputSettingsDefinition>(
                 new[]
                 {
-                    new OutputSettingsDefinition((SettingsId)15,
-                                                    (string)(multiLanguage._Text)"Alarm type",
+                    new OutputSettingsDefinition(SettingsId.OUTPUTSETTINGS_CSDL_ALARMTYPE,
+                                                    (multiLanguage._Text)"Alarm type",
                                                     OutputSettingsDefinition.DefinitionType.Number,
                                                     "1",
-                                                    (string)(multiLanguage._Text)"The CSDL Alarm type for this message",
+                                                    (multiLanguage._Text)"The CSDL Alarm type for this message",
                                                     new List<string>(new[] { "0", "99" })
                                         ),
                 }

@@ -12,28 +12,28 @@ namespace EspaProgWin.Protocol.Settings.OutputSettings
             return new List<OutputSettingsDefinition>(
                 new[]
                 {
-                    new OutputSettingsDefinition((SettingsId)3,
-                                                 (string)(multiLanguage._Text)"ESPA Beep code",
+                    new OutputSettingsDefinition(SettingsId.OUTPUTSETTINGS_ESPA_BEEPCODE,
+                                                 (multiLanguage._Text)"ESPA Beep code",
                                                  OutputSettingsDefinition.DefinitionType.Selection,
-                                                 "Auto", (string)(multiLanguage._Text)"The field [3] in the ESPA message",
+                                                 "Auto", (multiLanguage._Text)"The field [3] in the ESPA message",
                                                  new List<string>(new[] { "Auto", "1", "2", "3", "4", "5", "6", "7", "8", "9", "0 (" + (string)(multiLanguage._Text)"Reserviert" + ")" })
                                     ),
-                    new OutputSettingsDefinition((SettingsId)5,
-                                                 (string)(multiLanguage._Text)"ESPA Call type",
+                    new OutputSettingsDefinition(SettingsId.OUTPUTSETTINGS_ESPA_CALLTYPE,
+                                                 (multiLanguage._Text)"ESPA Call type",
                                                  OutputSettingsDefinition.DefinitionType.Selection,
-                                                 "Auto", (string)(multiLanguage._Text)"The field [4] in the ESPA message",
+                                                 "Auto", (multiLanguage._Text)"The field [4] in the ESPA message",
                                                  new List<string>(new[] { "Auto", "1", "2", "3", "4", "5", "6", "7", "8", "9", "0 (" + (string)(multiLanguage._Text)"Reserviert" + ")" })
                                     ),
-                    new OutputSettingsDefinition((SettingsId)2,
-                                                 (string)(multiLanguage._Text)"ESPA TX count",
+                    new OutputSettingsDefinition(SettingsId.OUTPUTSETTINGS_ESPA_TXCOUNT,
+                                                 (multiLanguage._Text)"ESPA TX count",
                                                  OutputSettingsDefinition.DefinitionType.Selection,
-                                                 "Auto", (string)(multiLanguage._Text)"The field [5] in the ESPA message",
+                                                 "Auto", (multiLanguage._Text)"The field [5] in the ESPA message",
                                                  new List<string>(new[] { "Auto", "1", "2", "3", "4", "5", "6", "7", "8", "9", "0 (" + (string)(multiLanguage._Text)"Reserviert" + ")" })
                                     ),
-                    new OutputSettingsDefinition((SettingsId)4,
-                                                 (string)(multiLanguage._Text)"ESPA Priority",
+                    new OutputSettingsDefinition(SettingsId.OUTPUTSETTINGS_ESPA_PRIORITY,
+                                                 (multiLanguage._Text)"ESPA Priority",
                                                  OutputSettingsDefinition.DefinitionType.Selection,
-                                                 "Auto", (string)(multiLanguage._Text)"The field [6] in the ESPA message",
+                                                 "Auto", (multiLanguage._Text)"The field [6] in the ESPA message",
                                                  new List<string>(new[] { "Auto", "1", "2", "3", "4", "5", "6", "7", "8", "9", "0 (" + (string)(multiLanguage._Text)"Reserviert" + ")" })
                                     ),
                 }

@@ -12,45 +12,45 @@ namespace EspaProgWin.Protocol.Settings.OutputSettings
             return new List<OutputSettingsDefinition>(
                 new[]
                 {
-                    new OutputSettingsDefinition((SettingsId)9,
-                                                  (string)(multiLanguage._Text)"ESPA-X Signal",
+                    new OutputSettingsDefinition(SettingsId.OUTPUTSETTINGS_ESPAX_SIGNAL,
+                                                  (multiLanguage._Text)"ESPA-X Signal",
                                                   OutputSettingsDefinition.DefinitionType.Selection,
-                                                  "1 (Standard)", (string)(multiLanguage._Text)"The ESPA-X call signal used for this message (<CP-SIGNAL>)",
+                                                  "1 (Standard)", (multiLanguage._Text)"The ESPA-X call signal used for this message (<CP-SIGNAL>)",
                                                   new List<string>(new[] { "1 (Standard)", "2 (Urgent)", "3 (Emergency)", "4 (Special)" })
                                      ),
-                    new OutputSettingsDefinition((SettingsId)10,
-                                                  (string)(multiLanguage._Text)"ESPA-X Priority",
+                    new OutputSettingsDefinition(SettingsId.OUTPUTSETTINGS_ESPAX_PRIORITY,
+                                                  (multiLanguage._Text)"ESPA-X Priority",
                                                   OutputSettingsDefinition.DefinitionType.Selection,
-                                                  "1 (Emergency)", (string)(multiLanguage._Text)"The ESPA-X priority used for this message (<CP-PRIO>)",
+                                                  "1 (Emergency)", (multiLanguage._Text)"The ESPA-X priority used for this message (<CP-PRIO>)",
                                                   new List<string>(new[] { "1 (Emergency)", "2 (High)", "3 (Medium)", "4 (Standard)", "5 (Low)" })
                                      ),
-                    new OutputSettingsDefinition((SettingsId)11,
-                                                  (string)(multiLanguage._Text)"ESPA-X Attempts",
+                    new OutputSettingsDefinition(SettingsId.OUTPUTSETTINGS_ESPAX_ATTEMPTS,
+                                                  (multiLanguage._Text)"ESPA-X Attempts",
                                                   OutputSettingsDefinition.DefinitionType.Number,
-                                                  "1", (string)(multiLanguage._Text)"The Number of transmission attempts (<CP-ATTEMPTS>)"
+                                                  "1", (multiLanguage._Text)"The Number of transmission attempts (<CP-ATTEMPTS>)"
                                      ),
-                    new OutputSettingsDefinition((SettingsId)13,
-                                                  (string)(multiLanguage._Text)"ESPA-X Calling number",
+                    new OutputSettingsDefinition(SettingsId.OUTPUTSETTINGS_ESPAX_CALLINGNO,
+                                                  (multiLanguage._Text)"ESPA-X Calling number",
                                                   OutputSettingsDefinition.DefinitionType.Textline,
-                                                  "", (string)(multiLanguage._Text)"The sender number (<CP-CALLINGNO>)",
+                                                  "", (multiLanguage._Text)"The sender number (<CP-CALLINGNO>)",
                                                   new List<string>(new[] { "16" })
                                      ),
-                    new OutputSettingsDefinition((SettingsId)14,
-                                                  (string)(multiLanguage._Text)"ESPA-X Calling name",
+                    new OutputSettingsDefinition(SettingsId.OUTPUTSETTINGS_ESPAX_CALLINGNAME,
+                                                  (multiLanguage._Text)"ESPA-X Calling name",
                                                   OutputSettingsDefinition.DefinitionType.Textline,
-                                                  "Brandmelderzentrale", (string)(multiLanguage._Text)"The sender name (<CP-CALLINGNAME>)",
+                                                  "Brandmelderzentrale", (multiLanguage._Text)"The sender name (<CP-CALLINGNAME>)",
                                                   new List<string>(new[] { "24" })
                                      ),
-                    new OutputSettingsDefinition((SettingsId)16,
-                                                  (string)(multiLanguage._Text)"ESPA-X Ward",
+                    new OutputSettingsDefinition(SettingsId.OUTPUTSETTINGS_ESPAX_WARD,
+                                                  (multiLanguage._Text)"ESPA-X Ward",
                                                   OutputSettingsDefinition.DefinitionType.Selection,
-                                                  "0 (None)", (string)(multiLanguage._Text)"The ward number (<CP-WARD>)",
+                                                  "0 (None)", (multiLanguage._Text)"The ward number (<CP-WARD>)",
                                                   new List<string>(new[] { "0 (None)", "1 (Zone)", "2 (Detector)" })
                                      ),
-                    new OutputSettingsDefinition((SettingsId)17,
-                                                  (string)(multiLanguage._Text)"ESPA-X Bed",
+                    new OutputSettingsDefinition(SettingsId.OUTPUTSETTINGS_ESPAX_BED,
+                                                  (multiLanguage._Text)"ESPA-X Bed",
                                                   OutputSettingsDefinition.DefinitionType.Selection,
-                                                  "0 (None)", (string)(multiLanguage._Text)"The bed number (<CP-BED>)",
+                                                  "0 (None)", (multiLanguage._Text)"The bed number (<CP-BED>)",
                                                   new List<string>(new[] { "0 (None)", "1 (Zone)", "2 (Detector)" })
                                      ),
                 }

@@ -12,11 +12,11 @@ namespace EspaProgWin.Protocol.Settings.OutputSettings
             return new List<OutputSettingsDefinition>(
                 new[]
                 {
-                    new OutputSettingsDefinition((SettingsId)6,
-                                                  (string)(multiLanguage._Text)"Mail Subject",
+                    new OutputSettingsDefinition(SettingsId.OUTPUTSETTINGS_MAIL_SUBJECT_RULE,
+                                                  (multiLanguage._Text)"Mail Subject",
                                                   OutputSettingsDefinition.DefinitionType.Textline,
                                                   "",
-                                                  (string)(multiLanguage._Text)"A Textrule for the email subject"
+                                                  (multiLanguage._Text)"A Textrule for the email subject"
                                      ),
                 }
             );
