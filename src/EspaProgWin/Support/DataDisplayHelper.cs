@@ -86,13 +86,13 @@ namespace EspaProgWin.Support
         {
             switch (p)
             {
-                case 10: return "CSDL";
-                case 1: return "ESPA 4.4.4";
-                case 6: return "ESPA-X";
-                case 12: return "SMS";
-                case 13: return "SMTP/Mail";
-                case 14: return "SOS-Access";
-                case 11: return "Modem/Printer";
+                case ProtocolVersion.Version_CSDL: return "CSDL";
+                case ProtocolVersion.Version444: return "ESPA 4.4.4";
+                case ProtocolVersion.Version_ESPAX: return "ESPA-X";
+                case ProtocolVersion.Version_SMS: return "SMS";
+                case ProtocolVersion.Version_MAIL: return "SMTP/Mail";
+                case ProtocolVersion.Version_SOS_Access_II: return "SOS-Access";
+                case ProtocolVersion.Version_MODEM: return "Modem/Printer";
                 default: return "";
             }
         }
@@ -101,13 +101,13 @@ namespace EspaProgWin.Support
         {
             switch (p)
             {
-                case "CSDL": return 10;
-                case "ESPA 4.4.4": return 1;
-                case "ESPA-X": return 6;
-                case "SMS": return 12;
-                case "SMTP/Mail": return 13;
-                case "SOS-Access": return 14;
-                case "Modem/Printer": return 11;
+                case "CSDL": return ProtocolVersion.Version_CSDL;
+                case "ESPA 4.4.4": return ProtocolVersion.Version444;
+                case "ESPA-X": return ProtocolVersion.Version_ESPAX;
+                case "SMS": return ProtocolVersion.Version_SMS;
+                case "SMTP/Mail": return ProtocolVersion.Version_MAIL;
+                case "SOS-Access": return ProtocolVersion.Version_SOS_Access_II;
+                case "Modem/Printer": return ProtocolVersion.Version_MODEM;
                 default: return 0;
             }
         }
