@@ -10,17 +10,17 @@ namespace EspaProgWin.Support.Placeholder
         /// <summary>
         /// ASCII char representing this placeholder.
         /// </summary>
-        public override char GetChar() { return 'L'; }
+        public override char GetChar() { return Placeholder.SYSDATE_CHAR; }
 
         /// <summary>
         /// Label Suffix Text for Placeholder
         /// </summary>
-        public override string GetLabelText() { return (string)(multiLanguage._Text)"System-Date-Text"; }
+        public override string GetLabelText() { return (multiLanguage._Text)"System-Date-Text"; }
 
         /// <summary>
         /// Description Text for Placeholder
         /// </summary>
-        public override string GetDescriptionText() { return (string)(multiLanguage._Text)"Aktuelles Datum des Systems"; }
+        public override string GetDescriptionText() { return (multiLanguage._Text)"Aktuelles Datum des Systems"; }
 
         /// <summary>
         /// Enumeration Id.

@@ -10,17 +10,17 @@ namespace EspaProgWin.Support.Placeholder
         /// <summary>
         /// ASCII char representing this placeholder.
         /// </summary>
-        public override char GetChar() { return 'K'; }
+        public override char GetChar() { return Placeholder.SYSTIME_CHAR; }
 
         /// <summary>
         /// Label Suffix Text for Placeholder
         /// </summary>
-        public override string GetLabelText() { return (string)(multiLanguage._Text)"System-Time-Text"; }
+        public override string GetLabelText() { return (multiLanguage._Text)"System-Time-Text"; }
 
         /// <summary>
         /// Description Text for Placeholder
         /// </summary>
-        public override string GetDescriptionText() { return (string)(multiLanguage._Text)"Aktuelle Uhrzeit des Systems"; }
+        public override string GetDescriptionText() { return (multiLanguage._Text)"Aktuelle Uhrzeit des Systems"; }
 
         /// <summary>
         /// Enumeration Id.

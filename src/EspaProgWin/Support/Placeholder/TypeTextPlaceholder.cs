@@ -10,17 +10,17 @@ namespace EspaProgWin.Support.Placeholder
         /// <summary>
         /// ASCII char representing this placeholder.
         /// </summary>
-        public override char GetChar() { return 'T'; }
+        public override char GetChar() { return Placeholder.TYPE_CHAR; }
 
         /// <summary>
         /// Label Suffix Text for Placeholder
         /// </summary>
-        public override string GetLabelText() { return (string)(multiLanguage._Text)"Element-Typ-Text"; }
+        public override string GetLabelText() { return (multiLanguage._Text)"Element-Typ-Text"; }
 
         /// <summary>
         /// Description Text for Placeholder
         /// </summary>
-        public override string GetDescriptionText() { return (string)(multiLanguage._Text)"Text der BMZ für die Art des Elements."; }
+        public override string GetDescriptionText() { return (multiLanguage._Text)"Text der BMZ für die Art des Elements."; }
 
         /// <summary>
         /// Enumeration Id.
