@@ -86,20 +86,20 @@ namespace EspaProgWin.Printing
 
             if (config.MonitorOutputInterface)
             {
-                str = (string)(multiLanguage._Text)"Ja" + string.Format(" ({0} {1})", config.EspaComTimeout / 1000, (multiLanguage._Text)"Sekunden");
+                str = (multiLanguage._Text)"Ja" + string.Format(" ({0} {1})", config.EspaComTimeout / 1000, (multiLanguage._Text)"Sekunden");
             }
             else
             {
-                str = (string)(multiLanguage._Text)"Nein";
+                str = (multiLanguage._Text)"Nein";
             }
 
             details.Add("ESPA Überwachung einschalten", str);
             details.AddBool("Die ESPA-Gegenstelle sendet kein ACK", config.EspaWithoutAck);
             details.Add("Verwende Sonderversion", new SonderversionString(config.Sonderversion).ToString());
 
-            details.Add("Master / Slave Verhalten", (string)(config.EspaSlave ?
+            details.Add("Master / Slave Verhalten", config.EspaSlave ?
                 (multiLanguage._Text)"Verhalten als Slave" :
-                (multiLanguage._Text)"Verhalten als Master"));
+                (multiLanguage._Text)"Verhalten als Master");
         }
 
         private void ReportCsdlConfig(Details details, EspaConfig config)
