@@ -40,8 +40,8 @@ namespace EspaProgWin
             statusStrip.Items.Add(statusLabel);
             Controls.Add(statusStrip);
 
-            // die Verbindung startet mit dem Fenster-Handle: ihre Events kommen über Invoker in den UI-Thread
-            Load += (sender, e) =>
+            // die Verbindung startet, wenn das Fenster gezeigt ist: erst dann bringt Invoker ihre Events in den UI-Thread
+            Shown += (sender, e) =>
             {
                 m_usbConnection = new USBConnectionManagement();
                 m_usbConnection.AddSupportedDescription(DEVICE_DESCRIPTION);
